@@ -1,0 +1,22 @@
+using System;
+
+using MahApps.Metro.Controls;
+
+
+namespace RoadApp
+{
+    /// <summary>
+    /// Carries a point row and parameter column of the stress table.
+    /// </summary>
+    public class MyEventArgs : EventArgs
+    {
+        public int indexPoint { get; set; }
+
+        public int indexParameter { get; set; }
+
+        public MyEventArgs()
+        {
+        }
+
+    }
+}
