@@ -7,7 +7,7 @@ using netDxf.Tables;
 using netDxf.Objects;
 using netDxf;
 
-namespace RoadApp
+namespace RoadApp.Drawing
 {
     class DrawingParameter
     {
@@ -141,7 +141,7 @@ namespace RoadApp
         {
 
         }
-
+    }
         public class TableRow
         {
             public string text { get; set; }
@@ -175,6 +175,5 @@ namespace RoadApp
             public double letterWidth { get; set; } = 10;
             public List<TableColumn> columns { get; set; }
         }
-    }
 
 }

@@ -3,7 +3,6 @@ using netDxf.Blocks;
 using netDxf.Entities;
 using netDxf.Tables;
 using RoadApp.Drawing;
-using RoadApp.Forms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -494,8 +493,8 @@ namespace RoadApp
         }
         /// <summary>
         /// Chooses a hatch from the layer's material code. For an additional layer, the code is
-        /// replaced according to variant.AdditionalLayer ranges: 0–3 gives dots, 4–8 gives
-        /// triangles, and 9–12 gives the slag circles.
+        /// replaced according to variant.AdditionalLayer ranges: 1–4 gives dots, 5–9 gives
+        /// triangles, and 10–13 gives the slag circles.
         /// </summary>
         public void setHatchByMaterial(DxfDocument document, VariantTabSheet variant, CalculationLayer layer, double x1, double y1, double x2, double y2)
         {
@@ -507,10 +506,10 @@ namespace RoadApp
             int Mat = layer.Mat;
             if (layer.isAdditional)
             {
-                // Values outside 0–12 keep layer.Mat.
-                if (variant.AdditionalLayer >= 0 && variant.AdditionalLayer <= 3) Mat = 2000;
-                if (variant.AdditionalLayer >= 4 && variant.AdditionalLayer <= 8) Mat = 1004;
-                if (variant.AdditionalLayer >= 9 && variant.AdditionalLayer <= 12) Mat = 1003;
+                // Values outside 1–13 keep layer.Mat.
+                if (variant.AdditionalLayer >= 1 && variant.AdditionalLayer <= 4) Mat = 2000;
+                if (variant.AdditionalLayer >= 5 && variant.AdditionalLayer <= 9) Mat = 1004;
+                if (variant.AdditionalLayer >= 10 && variant.AdditionalLayer <= 13) Mat = 1003;
 
             }
 
@@ -649,7 +648,7 @@ namespace RoadApp
 
                 LinearDimension linearDimension = new LinearDimension(line3, 25, 90, Vector3.UnitZ, dimensionStyle);
                 // The dimension label shows the unscaled thickness, not the 5x drawn length.
-                linearDimension.UserText = String.Format("{0}", heightLayer[k + 1]);
+                linearDimension.UserText = String.Format("{0:0.##}", heightLayer[k + 1]);
                 this.drawing.document.AddEntity(linearDimension);
 
             }
@@ -665,7 +664,7 @@ namespace RoadApp
             // The total dimension sits 50 units out, so it clears the per-layer dimensions placed
             // at 25.
             LinearDimension linearDimensionAll = new LinearDimension(new Line(new Vector2(x, y), new Vector2(x, y - heightAll * scale)), 50, 90, Vector3.UnitZ, dimensionStyle);
-            linearDimensionAll.UserText = String.Format("{0}", heightAll);
+            linearDimensionAll.UserText = String.Format("{0:0.##}", heightAll);
             this.drawing.document.AddEntity(linearDimensionAll);
 
 
@@ -803,7 +802,7 @@ namespace RoadApp
                 dimensionStyle.TextOffset = 4;
 
                 LinearDimension linearDimension = new LinearDimension(lineLeft, 25, 90, Vector3.UnitZ, dimensionStyle);
-                linearDimension.UserText = String.Format("{0}", heightLayer[k + 1]);
+                linearDimension.UserText = String.Format("{0:0.##}", heightLayer[k + 1]);
                 if (k != heightLayer.Count - 2)
                 {
                     this.drawing.document.AddEntity(linearDimension);
@@ -819,7 +818,7 @@ namespace RoadApp
             dimensionStyle.ExtLineOffset = 10;
             dimensionStyle.TextOffset = 4;
             LinearDimension linearDimensionAll = new LinearDimension(new Line(new Vector2(x, y), new Vector2(x, y - heightAll * scale)), 50, 90, Vector3.UnitZ, dimensionStyle);
-            linearDimensionAll.UserText = String.Format("{0}", heightAll);
+            linearDimensionAll.UserText = String.Format("{0:0.##}", heightAll);
             this.drawing.document.AddEntity(linearDimensionAll);
 
             // This total includes the last layer, whereas heightAll above excludes it.

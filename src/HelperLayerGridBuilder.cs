@@ -273,7 +273,7 @@ namespace RoadApp
                 // The default modulus comes from the table entry for the variant's
                 // AdditionalLayer. A value already calculated takes precedence, so a rebuild keeps
                 // what the user entered.
-                double E = CalculationCommonVariable.E_add_layer[variant.AdditionalLayer];
+                double E = CalculationCommonVariable.E_add_layer[Math.Max(0, variant.AdditionalLayer - 1)];
 
                 if (variant.calc != null && variant.calc.Constr != null && variant.calc.Constr.additionalLayer != null)
                     E = variant.calc.Constr.additionalLayer.Es;
@@ -342,9 +342,8 @@ namespace RoadApp
 
 
             comboBox1.Height = 40;
-            // AdditionalLayer is used directly as the combo index here, while the handler stores
-            // SelectedIndex + 1 into it.
-            comboBox1.SelectedIndex = variant.AdditionalLayer;
+            // The handler stores SelectedIndex + 1 into AdditionalLayer.
+            comboBox1.SelectedIndex = Math.Max(0, variant.AdditionalLayer - 1);
             variant.UIcmb_AdditionalLayer = comboBox1;
             Grid.SetRow(comboBox1, 0);
             Grid.SetColumn(comboBox1, 8);
@@ -703,7 +702,7 @@ namespace RoadApp
                         userControl.gridТаб.Children.Add(textBlock2);
                         userControl.gridТаб.Children.Add(textBlock3);
                         userControl.gridТаб.Children.Add(pic);
-                        if (v.Слои[i].selectedMateial.mat == 2)//для щебеночного слоя
+                        if (v.Слои[i].selectedMateial.matBase == 2)//для щебеночного слоя
                         {
                             userControl.gridТаб.Children.Add(comboBox2);
                         }
@@ -1036,7 +1035,7 @@ namespace RoadApp
                         TabTableNDS userControl = new TabTableNDS(context.summary, list[i]);
                         userControl.btnCompareNdsVariant_Click += btnCompareNdsVariant;
 
-                        tabItem.Content = userControl.Content;
+                        tabItem.Content = userControl;
                         context.tabControlVariantNds.Items.Add(tabItem);
                     }
                     else if (!context.summary.isOnlySuccessVariantToSolveNds)//если не только варианты, прошедие расчет по прочности, выводим все варианты
@@ -1047,7 +1046,7 @@ namespace RoadApp
                         TabTableNDS userControl = new TabTableNDS(context.summary, list[i]);
                         userControl.btnCompareNdsVariant_Click += btnCompareNdsVariant;
 
-                        tabItem.Content = userControl.Content;
+                        tabItem.Content = userControl;
                         context.tabControlVariantNds.Items.Add(tabItem);
                     }
                 }
@@ -1060,7 +1059,7 @@ namespace RoadApp
 
                     userControl.DataContext = context.summary;
 
-                    tabItem.Content = userControl.Content;
+                    tabItem.Content = userControl;
                     context.tabControlVariantNds.Items.Add(tabItem);
 
 					// The stress-strain step is marked completed only when the comparison tab was

@@ -112,6 +112,7 @@ namespace RoadApp
 
                 switch (cv.D_klim_zone)
                 {
+                    case 1:
                     case 2:
                         calculationLayer.Alfa = layer.selectedMateial.a2;
                         break;
@@ -119,6 +120,7 @@ namespace RoadApp
                         calculationLayer.Alfa = layer.selectedMateial.a34;
                         break;
                     case 4:
+                    case 5:
                         calculationLayer.Alfa = layer.selectedMateial.a34;
                         break;
                 }
@@ -184,6 +186,7 @@ namespace RoadApp
 
             Grunt_text = calculationLayerGrunt.Name;
 
+            calculation.H_stab = calculation.Set_H_stab(calculation.Constr);
             calculation.kW[0] = calculation.Set_kW(cv, cv.D_klim_zone, cv.Pod_zone, cv.Zone_uvl, cv.Type_grunt, cv.Type_relief, cv.Konstr_osob, cv.K_nad);
             calculationLayerGrunt.Es = calculation.Set_E_gr(cv, calculation.kW[0], cv.Grunt);
             calculationLayerGrunt.Esd = calculationLayerGrunt.Es;

@@ -11,12 +11,10 @@ using RoadApp;
 
 using System.Globalization;
 
-using MahApps.Metro;
 
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 
-using De.TorstenMandelkow.MetroChart;
 
 using System.Timers;
 using System.Windows.Threading;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 
-using Fluent;
 using MahApps.Metro.Controls;
 
 

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -23,13 +25,35 @@ namespace RoadApp
             InitializeComponent();
         }
         
+        /// <summary>
+        /// Raises the layer just above the subgrade (the extra layer where there is one, else the
+        /// last catalog layer) until every check passes, and shows the new thickness in its spinner.
+        /// </summary>
         private void btnAutoSet_Click(object sender, RoutedEventArgs e)
         {
+            VariantTabSheet variant = context.summary.ВариантыОтмеченные[context.summary.НомерПересчитываемогоВарианта];
+            variant.calc.recomp_h(variant.calc.Constr, context.cv, 0);
+
+            int thickness = Convert.ToInt32(variant.calc.H_new * 100);
+            Grid grid = variant.userVariant.gridТаб2;
+            if (!variant.calc.Constr.IsAdditionalLayer)
+            {
+                variant.Слои.Last().Толщина = thickness;
+                grid = variant.userVariant.gridТаб;
+            }
+            foreach (NumericUpDown spinner in grid.Children.OfType<NumericUpDown>().Where(n => Grid.GetColumn(n) == 4))
+            {
+                spinner.Value = thickness;
+            }
+
+            helperLayer.showStatusTab(variant);
         }
 
         private void btnResolve_Click(object sender, RoutedEventArgs e)
         {
-            
+            VariantTabSheet variant = context.summary.ВариантыОтмеченные[context.summary.НомерПересчитываемогоВарианта];
+            variant.calc.solve(variant.calc.Constr, context.cv);
+            helperLayer.showStatusTab(variant);
         }
         /// <summary>
         /// The handler returns while the control is still loading, so setting IsChecked in XAML
@@ -42,8 +66,6 @@ namespace RoadApp
                 return;
 
             int index = context.summary.НомерПересчитываемогоВарианта;
-            // The variant comes from ВариантыОтмеченные here but from Варианты on uncheck; the
-            // same index must refer to the same variant in both lists.
             VariantTabSheet variant = context.summary.ВариантыОтмеченные[index];
             variant.calc.Constr.IsAdditionalLayer = true;
             variant.AdditionalLayer = 1;
@@ -62,7 +84,7 @@ namespace RoadApp
         }
         private void CheckBox_Unchecked(object sender, RoutedEventArgs e)
         {
-            VariantTabSheet variant = context.summary.Варианты[context.summary.НомерПересчитываемогоВарианта];
+            VariantTabSheet variant = context.summary.ВариантыОтмеченные[context.summary.НомерПересчитываемогоВарианта];
 
             // The layer is removed and the flag cleared before solving, so the result excludes it.
             context.deleteAdditionalLayerFromVariantCalc(variant);

@@ -2,12 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
-using MahApps.Metro.Behaviours;
-using MahApps.Metro.Actions;
 using System.Windows.Threading;
 using Microsoft.Win32;
 using System.Xml.Serialization;
-using De.TorstenMandelkow.MetroChart;
 
 namespace RoadApp
 

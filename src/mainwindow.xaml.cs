@@ -6,7 +6,6 @@ using MahApps.Metro.Controls;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows.Media;
-using De.TorstenMandelkow.MetroChart;
 using System.Windows.Documents;
 using IDrawing = netDxf;
 using static RoadApp.Calculation;
@@ -15,7 +14,6 @@ using MahApps.Metro.Controls.Dialogs;
 using System.Threading;
 using Microsoft.Win32;
 
-using RoadApp.ViewModels;
 
 
 namespace RoadApp
@@ -33,7 +31,6 @@ namespace RoadApp
 
 
         public MainWindowProjectIO startWindow;
-        public RoadApp.ViewModels.MainViewModel mainViewModel;
 
         public Summary summary = new Summary();
         public CalculationCommonVariable cv;
