@@ -125,7 +125,7 @@ namespace RoadApp
                     hHelperLayerGridBuilder.showTabAfterCatalog();
                 }
 
-                if (summary.SolveIsActive)
+                if (summary.SolveIsActive && summary.ReportIsActive)
                 {
                     prepareSummaryForSolve();
                     hHelperLayerGridBuilder.showTabVariantsAfterCalculation(summary.НомерПересчитываемогоВарианта);

@@ -24,19 +24,12 @@ namespace RoadApp.Tests
             return new CalculationLayer { Mat = mat, H = h, Es = es, Esd = esd, Et = et, Ro = ro, R0 = r0, M = m, Alfa = alfa, Nu = 0.3 };
         }
 
-        // Dense and porous hot asphalt 5 + 8 cm, crushed stone 35 cm, sand 30 cm, then the soil (code 11, loam) as
-        // setGruntLayerToVariantCalc adds it, and the parameters of Set_Rasch_Param.
-        internal static Calculation Build(CalculationCommonVariable cv, double k, int addType = 0)
+        // As setGruntLayerToVariantCalc: the soil under the catalog layers.
+        internal static void AddSubgrade(Calculation c, CalculationCommonVariable cv, int grunt)
         {
-            Calculation c = new Calculation();
-            c.k_v = 0.85;
-            c.Constr.Layers.Add(Layer(2, 0.05 * k, 3200, 1800, 4500, 2400, 9.8, 5.5, 5.2));
-            c.Constr.Layers.Add(Layer(10, 0.08 * k, 2000, 1200, 2800, 2300, 8.0, 4.3, 5.9));
-            c.Constr.Layers.Add(Layer(1004, 0.35 * k, 450, 450, 450, 2200));
-            if (addType == 0) c.Constr.Layers.Add(Layer(2000, 0.30 * k, 120, 120, 120, 1950));
-            cv.Grunt = 11;
+            cv.Grunt = grunt;
             cv.Type_grunt = cv.Set_Type_grunt(cv.Grunt);
-            CalculationLayer g = new CalculationLayer { isGrunt = true, Mat = 3000, Nu = 0.25 };
+            CalculationLayer g = new CalculationLayer { isGrunt = true, Type = 7, Mat = 3000, Nu = 0.25, Name = cv.SetGruntLayerName(grunt) };
             c.Constr.Layers.Add(g);
             c.H_stab = c.Set_H_stab(c.Constr);
             c.kW[0] = c.Set_kW(cv, cv.D_klim_zone, cv.Pod_zone, cv.Zone_uvl, cv.Type_grunt, cv.Type_relief, cv.Konstr_osob, cv.K_nad);
@@ -46,6 +39,34 @@ namespace RoadApp.Tests
             g.M_sz = c.Set_c_gr(cv, c.kW[0], cv.Grunt, cv.SNp);
             g.M_st = c.Set_c_gr(cv, c.kW[0], cv.Grunt, 1.0);
             g.Ro = cv.tab_ro[cv.Grunt - 1];
+            c.Nmedia = c.Constr.Layers.Count;
+        }
+
+        // As Set_Rasch_Param.
+        internal static void SetRaschParam(Calculation c, CalculationCommonVariable cv)
+        {
+            c.adl = (float)cv.D / 2;
+            c.Pint = (float)cv.P * 1000000;
+            c.Ktab_pr = cv.Set_K_pr(cv.Type_dor_od, cv.Kat_dor, cv.K_nad);
+            c.Ktab_is = cv.tab_k_iz[cv.K_nad - 1];
+            c.Ktab_sd = c.Ktab_is;
+            c.H_stab = c.Set_H_stab(c.Constr);
+            c.Vr = cv.Variaz;
+            c.K_2 = c.Set_k2(cv);
+            cv.K_norm_otkl = cv.Set_K_n_o(cv.K_nad);
+            c.t = cv.K_norm_otkl;
+        }
+
+        // Dense and porous hot asphalt 5 + 8 cm, crushed stone 35 cm, sand 30 cm, then the soil (code 11, loam).
+        internal static Calculation Build(CalculationCommonVariable cv, double k, int addType = 0)
+        {
+            Calculation c = new Calculation();
+            c.k_v = 0.85;
+            c.Constr.Layers.Add(Layer(2, 0.05 * k, 3200, 1800, 4500, 2400, 9.8, 5.5, 5.2));
+            c.Constr.Layers.Add(Layer(10, 0.08 * k, 2000, 1200, 2800, 2300, 8.0, 4.3, 5.9));
+            c.Constr.Layers.Add(Layer(1004, 0.35 * k, 450, 450, 450, 2200));
+            if (addType == 0) c.Constr.Layers.Add(Layer(2000, 0.30 * k, 120, 120, 120, 1950));
+            AddSubgrade(c, cv, 11);
             if (addType != 0)
             {
                 // As setAdditionalLayerToVariantCalc: a 30 cm extra layer above the soil.
@@ -64,16 +85,7 @@ namespace RoadApp.Tests
                 c.Constr.IsAdditionalLayer = true;
                 c.Ad_type_add_layer = addType;
             }
-            c.adl = (float)cv.D / 2;
-            c.Pint = (float)cv.P * 1000000;
-            c.Ktab_pr = cv.Set_K_pr(cv.Type_dor_od, cv.Kat_dor, cv.K_nad);
-            c.Ktab_is = cv.tab_k_iz[cv.K_nad - 1];
-            c.Ktab_sd = c.Ktab_is;
-            c.H_stab = c.Set_H_stab(c.Constr);
-            c.Vr = cv.Variaz;
-            c.K_2 = c.Set_k2(cv);
-            cv.K_norm_otkl = cv.Set_K_n_o(cv.K_nad);
-            c.t = cv.K_norm_otkl;
+            SetRaschParam(c, cv);
             return c;
         }
 

@@ -30,26 +30,8 @@ namespace RoadApp.Tests
                     Et = m.ei != 0 ? m.ei : m.e10, Es = m.e10, Esd = m.e20, Alfa = m.a2, M = m.m, Ro = m.ro, Nu = m.nu, R0 = m.r0 });
             }
             Calculation ca = v.calc;
-            CalculationLayer grunt = new CalculationLayer { isGrunt = true, Type = 7, Mat = 3000, Nu = 0.25, H = 0, Name = cv.SetGruntLayerName(cv.Grunt) };
-            ca.kW[0] = ca.Set_kW(cv, cv.D_klim_zone, cv.Pod_zone, cv.Zone_uvl, cv.Type_grunt, cv.Type_relief, cv.Konstr_osob, cv.K_nad);
-            grunt.Es = grunt.Esd = grunt.Et = ca.Set_E_gr(cv, ca.kW[0], cv.Grunt);
-            grunt.Fid = ca.Set_fi_gr(cv, ca.kW[0], cv.Grunt, cv.SNp);
-            grunt.Fis = ca.Set_fi_gr(cv, ca.kW[0], cv.Grunt, 1.0);
-            grunt.M_sz = ca.Set_c_gr(cv, ca.kW[0], cv.Grunt, cv.SNp);
-            grunt.M_st = ca.Set_c_gr(cv, ca.kW[0], cv.Grunt, 1.0);
-            grunt.Ro = cv.tab_ro[cv.Grunt - 1];
-            ca.Constr.Layers.Add(grunt);
-            ca.Nmedia = ca.Constr.Layers.Count;
-            ca.adl = (float)cv.D / 2;
-            ca.Pint = (float)cv.P * 1000000;
-            ca.Ktab_pr = cv.Set_K_pr(cv.Type_dor_od, cv.Kat_dor, cv.K_nad);
-            ca.Ktab_is = ca.Ktab_sd = cv.tab_k_iz[cv.K_nad - 1];
-            ca.K_rasr = cv.Set_K_rasr(cv.Type_dor_od, cv.Kat_dor);
-            ca.E_treb = cv.Set_E_treb(cv.Type_dor_od, cv.Kat_dor);
-            ca.H_stab = ca.Set_H_stab(ca.Constr);
-            ca.Vr = cv.Variaz;
-            ca.K_2 = ca.Set_k2(cv);
-            ca.t = cv.K_norm_otkl = cv.Set_K_n_o(cv.K_nad);
+            CalculationTests.AddSubgrade(ca, cv, s.Grunt);
+            CalculationTests.SetRaschParam(ca, cv);
             ca.solve(ca.Constr, cv);
             s.Варианты.Add(v);
             return v;
@@ -75,12 +57,7 @@ namespace RoadApp.Tests
         public void DrawingShowsSolvedTickedVariantsOnly()
         {
             Summary s = new Summary { ObjectName = "Обход села", RegionName = "Тверская область", D_klim_zone = 2, Grunt = 12 };
-            CalculationCommonVariable cv = s.cv;
-            cv.D_klim_zone = 2; cv.Pod_zone = 1; cv.Type_dor_od = 1; cv.Kat_dor = 2; cv.K_nad = 2;
-            cv.SNp = 1000000; cv.Type_relief = 1; cv.Zone_uvl = 1; cv.Konstr_osob = 0; cv.Rasch_nagr_os = 1;
-            cv.set_cv_param();
-            cv.Grunt = s.Grunt;
-            cv.Type_grunt = cv.Set_Type_grunt(cv.Grunt);
+            s.cv = CalculationTests.Cv();
             VariantTabSheet good = Solved(s, 1, "Щебеночное основание", Layer("Асфальтобетон плотный", 7, 1, 3200, 1800, 4500),
                 Layer("Асфальтобетон пористый", 8, 2, 2000, 1200, 2800), Layer("Щебень фракционированный", 36, 1001, 350, 350, 0), Layer("Песок средний", 30, 2000, 120, 120, 0));
             VariantTabSheet weak = Solved(s, 2, "Тонкое покрытие", Layer("Асфальтобетон плотный", 3, 1, 3200, 1800, 4500), Layer("Песок средний", 6, 2000, 120, 120, 0));

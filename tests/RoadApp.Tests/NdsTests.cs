@@ -18,39 +18,15 @@ namespace RoadApp.Tests
         /// setGruntLayerToVariantCalc and Set_Rasch_Param do, solved, then run through НДС.</summary>
         private static VariantTabSheet SolvedWithNds(int number, double hTop)
         {
-            CalculationCommonVariable cv = new CalculationCommonVariable();
-            cv.D_klim_zone = 2; cv.Pod_zone = 1; cv.Type_dor_od = 1; cv.Kat_dor = 2; cv.K_nad = 2;
-            cv.SNp = 1000000; cv.Type_relief = 1; cv.Zone_uvl = 1; cv.Konstr_osob = 0; cv.Rasch_nagr_os = 1;
-            cv.set_cv_param();
+            CalculationCommonVariable cv = CalculationTests.Cv();
 
             Calculation ca = new Calculation { k_v = 0.85 };
             ca.Constr.Layers.Add(Layer(1, hTop, 3200, 4500, 1800, 0.3));
             ca.Constr.Layers.Add(Layer(2, 0.08, 2000, 2800, 1200, 0.3));
             ca.Constr.Layers.Add(Layer(1001, 0.2, 350, 350, 350, 0.3));
             ca.Constr.Layers.Add(Layer(2000, 0.3, 120, 120, 120, 0.3));
-            CalculationLayer grunt = new CalculationLayer { isGrunt = true, Mat = 3000, Nu = 0.25, H = 0 };
-            cv.Grunt = 12;
-            cv.Type_grunt = cv.Set_Type_grunt(cv.Grunt);
-            ca.kW[0] = ca.Set_kW(cv, cv.D_klim_zone, cv.Pod_zone, cv.Zone_uvl, cv.Type_grunt, cv.Type_relief, cv.Konstr_osob, cv.K_nad);
-            grunt.Es = grunt.Esd = grunt.Et = ca.Set_E_gr(cv, ca.kW[0], cv.Grunt);
-            grunt.Fid = ca.Set_fi_gr(cv, ca.kW[0], cv.Grunt, cv.SNp);
-            grunt.Fis = ca.Set_fi_gr(cv, ca.kW[0], cv.Grunt, 1.0);
-            grunt.M_sz = ca.Set_c_gr(cv, ca.kW[0], cv.Grunt, cv.SNp);
-            grunt.M_st = ca.Set_c_gr(cv, ca.kW[0], cv.Grunt, 1.0);
-            grunt.Ro = cv.tab_ro[cv.Grunt - 1];
-            ca.Constr.Layers.Add(grunt);
-            ca.Nmedia = ca.Constr.Layers.Count;
-
-            ca.adl = (float)cv.D / 2;
-            ca.Pint = (float)cv.P * 1000000;
-            ca.Ktab_pr = cv.Set_K_pr(cv.Type_dor_od, cv.Kat_dor, cv.K_nad);
-            ca.Ktab_is = ca.Ktab_sd = cv.tab_k_iz[cv.K_nad - 1];
-            ca.K_rasr = cv.Set_K_rasr(cv.Type_dor_od, cv.Kat_dor);
-            ca.E_treb = cv.Set_E_treb(cv.Type_dor_od, cv.Kat_dor);
-            ca.H_stab = ca.Set_H_stab(ca.Constr);
-            ca.Vr = cv.Variaz;
-            ca.K_2 = ca.Set_k2(cv);
-            ca.t = cv.K_norm_otkl = cv.Set_K_n_o(cv.K_nad);
+            CalculationTests.AddSubgrade(ca, cv, 12);
+            CalculationTests.SetRaschParam(ca, cv);
             ca.solve(ca.Constr, cv);
 
             ca.Set_nodes();
