@@ -147,7 +147,7 @@ namespace RoadApp
 
         /// <summary>
         /// Builds the report points. It reads Z_gr[0] from sdvig and H_v and num_ab from isgib, so
-        /// solve must run first. It appends without clearing, and for 5, 6 or 7 layers it always
+        /// solve must run first. It starts from an empty list, and for 5, 6 or 7 layers it always
         /// adds seven entries. Null placeholders keep each position aligned with Nds_names_point
         /// M0..M6. Any other layer count gives four entries.
         /// </summary>
@@ -155,6 +155,7 @@ namespace RoadApp
         {
             double z, r;
             double h = 0.001;
+            Nodes.Clear();
             // M0 sits 1 mm above the top of the subgrade.
             z = Z_gr[0] - h;
             r = 0;
@@ -803,7 +804,7 @@ namespace RoadApp
             progib(con, cv, is_letter_progib);
             sdvig(con, cv, 0); // Расчет грунта
             // The extra-layer shear check and its margin count only for extra-layer types below 5.
-            // The same condition is repeated for isSuccess and for the report.
+            // The same condition is repeated for isSuccess, for the report and in recomp_h.
             if ((Constr.IsAdditionalLayer) && (Ad_type_add_layer < 5))
             {
                 sdvig(con, cv, 1);
@@ -855,7 +856,7 @@ namespace RoadApp
                 con_r.Layers[num].H += 1d / 100;
                 solve(con_r, cv);
             }
-            if (con_r.IsAdditionalLayer)
+            if ((con_r.IsAdditionalLayer) && (Ad_type_add_layer < 5))
             {
                 while (K_sd_zap[1] < 0)
                 {

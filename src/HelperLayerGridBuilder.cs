@@ -160,9 +160,9 @@ namespace RoadApp
 
             v.AdditionalLayer = selectedLayer;
 
-            // A newly chosen additional layer starts at 0.20 m (20 cm), the same default the
-            // thickness spinner shows when no layer exists yet.
-            context.setAdditionalLayerToVariantCalc(v,selectedLayer, 0.20);
+            // The layer of the new type keeps the thickness that its spinner (column 4) shows.
+            NumericUpDown thickness = v.userVariant.gridТаб2.Children.OfType<NumericUpDown>().First(n => Grid.GetColumn(n) == 4);
+            context.setAdditionalLayerToVariantCalc(v,selectedLayer, Convert.ToDouble(thickness.Value) / 100);
             
             v.calc.solve(v.calc.Constr, context.cv);
 
@@ -1062,10 +1062,8 @@ namespace RoadApp
                     tabItem.Content = userControl;
                     context.tabControlVariantNds.Items.Add(tabItem);
 
-					// The stress-strain step is marked completed only when the comparison tab was
-					// built.
-					context.summary.NdsSolveIsCompleted = true;
 				}
+				context.summary.NdsSolveIsCompleted = true;
             }
         }
     }

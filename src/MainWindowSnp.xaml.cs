@@ -213,6 +213,8 @@ namespace RoadApp{
             // Подготавливаем данные
             prepareDataPressures();
 
+            // Автоматически устанавливаем дополнительные поля
+            context.summary.Kat_dor = (context.ComboBox_Cat.SelectedIndex) + 1;
             // Road category and climate zone have to be copied into cv before Get_Tsl is called,
             // so that the recommended lifetime uses them.
             context.cv.Kat_dor = context.summary.Kat_dor;
@@ -238,9 +240,6 @@ namespace RoadApp{
                 };
                 cmBox_NumberOfMap.Items.Add(cmBox_item);
             }
-            
-            // Автоматически устанавливаем дополнительные поля
-            context.summary.Kat_dor = (context.ComboBox_Cat.SelectedIndex) + 1;
             
             int indexGridY = 0;
             // Подготовим столбцы интенсивности

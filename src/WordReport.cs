@@ -28,7 +28,7 @@ namespace RoadApp
                     List<string[]> layers = new List<string[]> { new[] { "№", "Слой", "Материал", "Толщина, см" } };
                     foreach (VariantLayerGrid layer in variant.Слои)
                     {
-                        layers.Add(new[] { layer.idlr.ToString(), layer.Название, layer.shortname, layer.Толщина.ToString() });
+                        layers.Add(new[] { layer.idlr.ToString(), layer.Название, layer.selectedMateial.nm, layer.Толщина.ToString() });
                     }
                     body.Append(table(layers));
 

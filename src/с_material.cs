@@ -6,7 +6,7 @@ namespace RoadApp
     /// A catalog material (c_materials): moduli in MPa for the deflection (e10), shear by climate
     /// zone (e20..e50) and bending (ei) checks, fatigue parameters m and alpha (a2, a34), R0,
     /// density ro (kg/m3) and Poisson's ratio nu. mat below 1000 is a bound layer, 1001..1005
-    /// a base, 2000 sand; matBase keeps the catalog's mat when a grade changes mat.
+    /// a base; matBase keeps the catalog's mat when a grade changes mat.
     /// </summary>
     [Serializable]
     public class с_material

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace RoadApp.Tests
@@ -57,34 +60,59 @@ namespace RoadApp.Tests
             c.t = cv.K_norm_otkl;
         }
 
-        // Dense and porous hot asphalt 5 + 8 cm, crushed stone 35 cm, sand 30 cm, then the soil (code 11, loam).
-        internal static Calculation Build(CalculationCommonVariable cv, double k, int addType = 0)
+        // As setAdditionalLayerToVariantCalc: the extra layer of the given type above the soil.
+        internal static CalculationLayer AddExtraLayer(Calculation c, CalculationCommonVariable cv, int type, double h)
+        {
+            if (c.Constr.additionalLayer != null) c.Constr.Layers.Remove(c.Constr.additionalLayer);
+            CalculationLayer a = new CalculationLayer { isAdditional = true, Type = 6, Mat = 2000, Nu = 0.25, H = h, Ro = 1850 };
+            a.Es = a.Esd = a.Et = CalculationCommonVariable.E_add_layer[type - 1];
+            a.Name = cv.Add_layer_text[type - 1];
+            if (type < 5)
+            {
+                a.Fid = c.Set_fi_gr(cv, 0, type, cv.SNp);
+                a.Fis = c.Set_fi_gr(cv, 0, type, 1.0);
+                a.M_sz = c.Set_c_gr(cv, 0, type, cv.SNp);
+                a.M_st = c.Set_c_gr(cv, 0, type, 1.0);
+                a.Ro = cv.tab_ro[type - 1];
+            }
+            c.Constr.Layers.Insert(c.Constr.Layers.Count - 1, a);
+            c.Constr.IsAdditionalLayer = true;
+            c.Ad_type_add_layer = type;
+            c.Nmedia = c.Constr.Layers.Count;
+            return a;
+        }
+
+        // The first catalog variant of source.db for cv's zone, category III, reliability 0.95
+        // and ΣNp, with thicknesses interpolated as prepareVariantsData does and layers made as
+        // setCalcToVariant makes them, over the given soil.
+        internal static Calculation FromCatalog(CalculationCommonVariable cv, int grunt)
+        {
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            double snp = cv.SNp / 1e6;
+            DataBase db = new DataBase();
+            db.getData(new Summary { D_klim_zone = cv.D_klim_zone, Kat_dor = cv.Kat_dor, K_nad_text = "0.95", SNp = snp });
+            Calculation c = new Calculation { k_v = 0.85 };
+            foreach (VariantLayer l in db.allVariantsLayers.TakeWhile(l => l.id == db.allVariantsLayers[0].id))
+            {
+                с_material m = l.selectedMaterial;
+                double h = Math.Round(l.h1 + (l.h2 - l.h1) / (l.ndo - l.@not) * (snp - l.@not)) / 100;
+                c.Constr.Layers.Add(Layer(m.mat, h, m.e10, m.e20, m.ei != 0 ? m.ei : m.e10, m.ro, m.r0, m.m, m.a2));
+            }
+            AddSubgrade(c, cv, grunt);
+            SetRaschParam(c, cv);
+            return c;
+        }
+
+        // Dense and porous hot asphalt 5 + 8 cm, crushed stone 35 cm, gravel-sand mix 30 cm, then the soil (code 11, loam).
+        internal static Calculation Build(CalculationCommonVariable cv, double k)
         {
             Calculation c = new Calculation();
             c.k_v = 0.85;
             c.Constr.Layers.Add(Layer(2, 0.05 * k, 3200, 1800, 4500, 2400, 9.8, 5.5, 5.2));
             c.Constr.Layers.Add(Layer(10, 0.08 * k, 2000, 1200, 2800, 2300, 8.0, 4.3, 5.9));
             c.Constr.Layers.Add(Layer(1004, 0.35 * k, 450, 450, 450, 2200));
-            if (addType == 0) c.Constr.Layers.Add(Layer(2000, 0.30 * k, 120, 120, 120, 1950));
+            c.Constr.Layers.Add(Layer(1005, 0.30 * k, 220, 220, 220, 2000));
             AddSubgrade(c, cv, 11);
-            if (addType != 0)
-            {
-                // As setAdditionalLayerToVariantCalc: a 30 cm extra layer above the soil.
-                CalculationLayer a = new CalculationLayer { isAdditional = true, Mat = 2000, Nu = 0.25, H = 0.30 * k };
-                a.Es = a.Esd = a.Et = CalculationCommonVariable.E_add_layer[addType - 1];
-                a.Name = cv.Add_layer_text[addType - 1];
-                if (addType < 5)
-                {
-                    a.Fid = c.Set_fi_gr(cv, 0, addType, cv.SNp);
-                    a.Fis = c.Set_fi_gr(cv, 0, addType, 1.0);
-                    a.M_sz = c.Set_c_gr(cv, 0, addType, cv.SNp);
-                    a.M_st = c.Set_c_gr(cv, 0, addType, 1.0);
-                    a.Ro = cv.tab_ro[addType - 1];
-                }
-                c.Constr.Layers.Insert(c.Constr.Layers.Count - 1, a);
-                c.Constr.IsAdditionalLayer = true;
-                c.Ad_type_add_layer = addType;
-            }
             SetRaschParam(c, cv);
             return c;
         }
@@ -184,20 +212,60 @@ namespace RoadApp.Tests
         }
 
         [Fact]
-        public void Solve_ChecksSandExtraLayerOnlyForSandTypes()
+        public void ExtraSandLayerUnderCatalogConstructionIsCheckedForShearAndRaisedUntilAllPass()
         {
-            CalculationCommonVariable cv = Cv();
-            Calculation sand = Build(cv, 1.0, 3);
-            sand.solve(sand.Constr, cv);
-            Assert.True(sand.K_sd[1] > 0);
-            Assert.Contains("сдвигу в доп. слое", sand.short_report);
-            Assert.Contains("песчаного слоя:", sand.active_report);
-            Assert.Equal(sand.isSuccess, sand.K_pr_zap >= 0 && sand.K_is_zap >= 0 && sand.K_sd_zap[0] >= 0 && sand.K_sd_zap[1] >= 0);
+            // Zone II2, category III, 0.95, ΣNp 2.0 million, fine sand with 0 % fines (soil 5).
+            CalculationCommonVariable cv = Cv(2e6);
+            Calculation c = FromCatalog(cv, 5);
+            double catalogThickness = c.Constr.Layers.Take(c.Constr.Layers.Count - 1).Sum(l => l.H);
+            c.solve(c.Constr, cv);
+            CalculationLayer sand = AddExtraLayer(c, cv, 1, 0.10);
+            c.solve(c.Constr, cv);
 
-            Calculation stone = Build(cv, 1.0, 5);
-            stone.solve(stone.Constr, cv);
-            Assert.Equal(0, stone.K_sd[1]);
-            Assert.DoesNotContain("доп. слое", stone.short_report);
+            Assert.Equal(catalogThickness, c.Z_gr[1], 9);
+            Assert.Equal((sand.M_sz, sand.Fis), (c.c_gr[1], c.fi_st[1]));
+            Assert.True(c.T_pr[1] > 0);
+            Assert.Equal((c.T_pr[1] / c.T_sd[1] - c.Ktab_sd) / c.Ktab_sd, c.K_sd_zap[1], 9);
+            Assert.Contains("сдвигу в доп. слое", c.short_report);
+            Assert.True(c.K_sd_zap[0] < 0);
+
+            c.recomp_h(c.Constr, cv, 0);
+            Assert.True(c.isSuccess && c.K_sd_zap[1] >= 0, c.short_report);
+            Assert.True(sand.H > 0.10 && c.H_new == sand.H);
+            Assert.DoesNotContain("НЕ ОБЕСПЕЧЕНА", c.active_report);
+        }
+
+        [Fact]
+        public void StoneExtraLayerIsNotCheckedForShearAndRecompIgnoresTheSandMarginLeftBehind()
+        {
+            // Coarse sand soil under the catalog construction for ΣNp 0.9 million: a medium sand
+            // extra layer fails its shear check; the user then switches it to crushed stone.
+            CalculationCommonVariable cv = Cv(0.9e6);
+            Calculation c = FromCatalog(cv, 1);
+            AddExtraLayer(c, cv, 3, 0.20);
+            c.solve(c.Constr, cv);
+            Assert.True(c.K_sd_zap[1] < 0);
+            AddExtraLayer(c, cv, 5, 0.20);
+            c.solve(c.Constr, cv);
+            Assert.DoesNotContain("доп. слое", c.short_report);
+
+            Assert.True(Task.Run(() => c.recomp_h(c.Constr, cv, 0)).Wait(TimeSpan.FromSeconds(20)), "recomp_h does not end");
+            Assert.True(c.isSuccess);
+        }
+
+        [Fact]
+        public void Isgib_DenseAsphaltGradeIIWeakensTheBendingCheck()
+        {
+            // The grade combo stores grade I as code 2 and grade II as code 3.
+            CalculationCommonVariable cv = Cv();
+            Calculation gradeI = Build(cv, 1.0);
+            Calculation gradeII = Build(cv, 1.0);
+            gradeII.Constr.Layers[0].Mat = 3;
+            SetRaschParam(gradeII, cv);
+            gradeI.solve(gradeI.Constr, cv);
+            gradeII.solve(gradeII.Constr, cv);
+            Assert.True(gradeII.K_2 < gradeI.K_2);
+            Assert.True(gradeII.K_is < gradeI.K_is);
         }
 
         [Fact]

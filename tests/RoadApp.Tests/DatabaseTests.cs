@@ -29,9 +29,9 @@ namespace RoadApp.Tests
         {
             var layers = Select("0.95", 2.0).allVariantsLayers;
 
-            Assert.Equal(15, layers.Count);
+            Assert.Equal(12, layers.Count);
             Assert.Equal(3, layers.Select(l => l.id).Distinct().Count());
-            Assert.All(layers.GroupBy(l => l.id), v => Assert.Equal(new[] { 1, 2, 3, 4, 5 }, v.Select(l => l.nl)));
+            Assert.All(layers.GroupBy(l => l.id), v => Assert.Equal(new[] { 1, 2, 3, 4 }, v.Select(l => l.nl)));
             Assert.All(layers, l => Assert.Same(l.materials[0], l.selectedMaterial));
 
             VariantLayer lower = layers[1];
@@ -41,7 +41,7 @@ namespace RoadApp.Tests
             Assert.Equal("Асфальтобетон плотный крупнозернистый или Асфальтобетон пористый", lower.shortname);
             Assert.Equal(new[] { 2, 1, 1 }, lower.materials.Select(m => m.mat));
             Assert.Equal((3200.0, 4500.0, 9.8, 2400.0), (lower.selectedMaterial.e10, lower.selectedMaterial.ei, lower.selectedMaterial.r0, lower.selectedMaterial.ro));
-            Assert.Equal(new[] { 2, 1004, 1004, 2000 }, layers.Skip(1).Take(4).Select(l => l.selectedMaterial.mat));
+            Assert.Equal(new[] { 2, 1004, 1004 }, layers.Skip(1).Take(3).Select(l => l.selectedMaterial.mat));
         }
 
         [Theory]

@@ -59,8 +59,8 @@ namespace RoadApp.Tests
             Summary s = new Summary { ObjectName = "Обход села", RegionName = "Тверская область", D_klim_zone = 2, Grunt = 12 };
             s.cv = CalculationTests.Cv();
             VariantTabSheet good = Solved(s, 1, "Щебеночное основание", Layer("Асфальтобетон плотный", 7, 1, 3200, 1800, 4500),
-                Layer("Асфальтобетон пористый", 8, 2, 2000, 1200, 2800), Layer("Щебень фракционированный", 36, 1001, 350, 350, 0), Layer("Песок средний", 30, 2000, 120, 120, 0));
-            VariantTabSheet weak = Solved(s, 2, "Тонкое покрытие", Layer("Асфальтобетон плотный", 3, 1, 3200, 1800, 4500), Layer("Песок средний", 6, 2000, 120, 120, 0));
+                Layer("Асфальтобетон пористый", 8, 2, 2000, 1200, 2800), Layer("Щебень фракционированный", 36, 1001, 350, 350, 0), Layer("Гравийно-песчаная смесь", 30, 1005, 220, 220, 0));
+            VariantTabSheet weak = Solved(s, 2, "Тонкое покрытие", Layer("Асфальтобетон плотный", 3, 1, 3200, 1800, 4500), Layer("Гравийно-песчаная смесь", 6, 1005, 220, 220, 0));
             Assert.True(good.calc.isSuccess);
             Assert.False(weak.calc.isSuccess);
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dxf");

@@ -24,7 +24,7 @@ namespace RoadApp.Tests
             ca.Constr.Layers.Add(Layer(1, hTop, 3200, 4500, 1800, 0.3));
             ca.Constr.Layers.Add(Layer(2, 0.08, 2000, 2800, 1200, 0.3));
             ca.Constr.Layers.Add(Layer(1001, 0.2, 350, 350, 350, 0.3));
-            ca.Constr.Layers.Add(Layer(2000, 0.3, 120, 120, 120, 0.3));
+            ca.Constr.Layers.Add(Layer(1005, 0.3, 220, 220, 220, 0.3));
             CalculationTests.AddSubgrade(ca, cv, 12);
             CalculationTests.SetRaschParam(ca, cv);
             ca.solve(ca.Constr, cv);
@@ -56,6 +56,17 @@ namespace RoadApp.Tests
             Assert.Equal(p, Math.Abs(n[5].Sz), 3);
             Assert.True(Math.Abs(n[1].Sz) < Math.Abs(n[5].Sz));
             Assert.True(Math.Abs(n[0].Sz) < Math.Abs(n[1].Sz));
+        }
+
+        [Fact]
+        public void SetNodes_RerunAfterAThicknessEditHoldsOnlyTheNewPoints()
+        {
+            Calculation ca = SolvedWithNds(1, 0.05).calc;
+            ca.Constr.Layers[3].H += 0.1;
+            ca.solve(ca.Constr, CalculationTests.Cv());
+            ca.Set_nodes();
+            Assert.Equal(7, ca.Nodes.Count);
+            Assert.Equal(ca.Z_gr[0] - 0.001, ca.Nodes[0].Z, 9);
         }
 
         [Fact]

@@ -67,6 +67,7 @@ namespace RoadApp.Tests
             Assert.Contains("Дорожно-климатическая зона: II2", text);
             Assert.Contains("Вариант 1. Тип 1", text);
             Assert.Contains("Верхний слой покрытия", text);
+            Assert.Contains("Плотный асфальтобетон", text);
             Assert.Contains("Расчет на упругий прогиб", text);
             Assert.Contains("σ_z", text);
             Assert.Contains("-0.6000", text);
