@@ -125,8 +125,7 @@ namespace RoadApp
                             using (SQLiteDataReader reader = command.ExecuteReader())
                             {
                                 // The list is created only once the reader is open. If opening or
-                                // executing fails, allVariantsLayers keeps whatever it held
-                                // before, which is null on the first call.
+                                // executing fails, the outer catch leaves it empty.
                                 allVariantsLayers = new List<VariantLayer>();
 
                                 while (reader.Read()) // построчное чтение
@@ -165,8 +164,7 @@ namespace RoadApp
                                     catch (Exception exception)
                                     {
                                         // The rethrow ends the read loop and reaches the outer
-                                        // catch, where only the message is printed. Layers added
-                                        // before the bad row stay in the list.
+                                        // catch, which prints the message and empties the list.
                                         throw exception;
                                     }
                                 }
@@ -229,8 +227,8 @@ namespace RoadApp
                                     }
                                     allVariantsLayers[i].materials = _materials;
                                     // If no material row matches, indexing [0] throws. The outer
-                                    // catch then leaves this layer and all later layers without
-                                    // materials.
+                                    // catch then empties the list, so no variant is offered
+                                    // without its materials.
                                     allVariantsLayers[i].selectedMaterial = _materials[0];
 
                                     }
@@ -267,6 +265,7 @@ namespace RoadApp
         }
             catch (Exception ex) {
               Console.WriteLine(ex.Message);
+              allVariantsLayers = new List<VariantLayer>();
             }
         }
 

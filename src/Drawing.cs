@@ -48,7 +48,7 @@ namespace RoadApp.Drawing
             int width = collCount * collWidth;
             for (int i = 0; i < rowCount + 1; i++)
             {
-                Line l = new Line(new Vector3(0, 10, 0), new Vector3(10, 20, 0));
+                Line l = new Line(new Vector3(0, i * rowHeight, 0), new Vector3(width, i * rowHeight, 0));
                 l.Layer = new Layer(layer);
                 document.AddEntity(l);
                 TextStyle ts = new TextStyle("Text", "Arial.ttf");
@@ -118,6 +118,7 @@ namespace RoadApp.Drawing
                     // inside the column.
                     MText t = new MText(new Vector3(table.x + shiftColl + textShift, table.y - shiftRowBy + row.height / 2, 0), table.fontSize, (double)(coll.width - 10));
                     t.AttachmentPoint = align;
+                    t.Layer = new Layer(layer);
                     Text t2 = new Text(row.text,new Vector3(table.x + shiftColl + textShift, table.y - shiftRowBy + row.height / 2,0),table.fontSize);
                     t2.Layer = new Layer(layer);
                     t.Write(row.text);

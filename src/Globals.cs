@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows;
 using System.Windows.Automation;
@@ -42,7 +44,8 @@ namespace RoadApp
         }
 
         /// <summary>
-        /// Reads an object instance from a binary file.
+        /// Reads an object instance from a binary file. Only the project's own types, their lists
+        /// and arrays, strings and primitives are read; any other type in the file stops the read.
         /// </summary>
         /// <typeparam name="T">Class type to use</typeparam>
         /// <param name="filePath">Binary file path</param>
@@ -51,8 +54,26 @@ namespace RoadApp
         {
             using (Stream stream = File.Open(filePath, FileMode.Open))
             {
-                var binaryFormatter = new BinaryFormatter();
+                var binaryFormatter = new BinaryFormatter { Binder = new ProjectTypesBinder() };
                 return (T)binaryFormatter.Deserialize(stream);
+            }
+        }
+
+        private sealed class ProjectTypesBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !isProjectType(type))
+                    throw new SerializationException("Недопустимый тип в файле проекта: " + typeName);
+                return type;
+            }
+
+            private static bool isProjectType(Type type)
+            {
+                if (type.IsArray) return isProjectType(type.GetElementType());
+                if (type.IsGenericType) return type.GetGenericTypeDefinition() == typeof(List<>) && isProjectType(type.GetGenericArguments()[0]);
+                return type.Assembly == typeof(Summary).Assembly || type.IsPrimitive || type == typeof(string);
             }
         }
     }

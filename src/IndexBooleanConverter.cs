@@ -22,9 +22,9 @@ namespace RoadApp
             if (value == null || parameter == null) return null;
 
             if ((bool) value) return System.Convert.ToInt32(parameter);
-            // An unchecked control sends back UnsetValue, so clearing one option leaves the bound
+            // An unchecked control sends back DoNothing, so clearing one option leaves the bound
             // index unchanged.
-            return DependencyProperty.UnsetValue;
+            return Binding.DoNothing;
         }
     }
 }

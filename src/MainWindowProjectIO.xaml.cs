@@ -24,7 +24,7 @@ namespace RoadApp
 
         private void btnOpenProject_Click(object sender, RoutedEventArgs e)
         {
-            // The dialog stays open after opening a project, unlike the create-new path below.
+            // projectOpenFromFile closes this dialog (startWindow) once a project is opened.
             context.projectOpenFromFile();
         }
 

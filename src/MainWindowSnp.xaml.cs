@@ -274,8 +274,8 @@ namespace RoadApp{
             }
             // Prepare UI items
             {
-                // The counter is restarted so that each element is placed on the same logical row
-                // that was reserved for it in the loop above.
+                // The counter is restarted so that each element is placed on the Auto row of the
+                // pair reserved for it in the loop above, after the four rows of the XAML.
                 indexGridY = 0;
                 for (int i = 0; i < pressures.Count; i++)
                 {
@@ -295,7 +295,7 @@ namespace RoadApp{
                     };
                     // This places the category header, which spans all five columns, on its own
                     // logical row.
-                    Grid.SetRow(categoryName, (indexGridY * 2) + 2); Grid.SetColumn(categoryName, 0); Grid.SetColumnSpan(categoryName, 5);
+                    Grid.SetRow(categoryName, (indexGridY * 2) + 3); Grid.SetColumn(categoryName, 0); Grid.SetColumnSpan(categoryName, 5);
 
                     gridItems.Children.Add(categoryName);
 
@@ -310,7 +310,7 @@ namespace RoadApp{
                             Orientation = Orientation.Horizontal
                         };
 
-                        Grid.SetRow(stackLeft, (indexGridY * 2) + 2); Grid.SetColumn(stackLeft, 0);
+                        Grid.SetRow(stackLeft, (indexGridY * 2) + 3); Grid.SetColumn(stackLeft, 0);
                         // Items with a title span two columns on the left side.
                         if (item.title != "")
                             Grid.SetColumnSpan(stackLeft, 2);
@@ -319,7 +319,7 @@ namespace RoadApp{
                         {
                             Orientation = Orientation.Horizontal
                         };
-                        Grid.SetRow(stackRight, (indexGridY * 2) + 2); Grid.SetColumn(stackRight, 2); 
+                        Grid.SetRow(stackRight, (indexGridY * 2) + 3); Grid.SetColumn(stackRight, 2); 
 
                         // stack title
                         if (item.title != "" && item.srcImg != "")
@@ -369,9 +369,9 @@ namespace RoadApp{
                             VerticalContentAlignment = VerticalAlignment.Center
                         };
                         UI_PressureInputs.Add(valueTextBox);
-                        valueTextBox.PreviewTextInput += TextBox_NumericInput;
+                        valueTextBox.PreviewTextInput += TextBox_IntegerInput;
 
-                        Grid.SetRow(valueTextBox, (indexGridY * 2) + 2); Grid.SetColumn(valueTextBox, 4);
+                        Grid.SetRow(valueTextBox, (indexGridY * 2) + 3); Grid.SetColumn(valueTextBox, 4);
 
                         gridItems.Children.Add(stackLeft);
                         gridItems.Children.Add(stackRight);

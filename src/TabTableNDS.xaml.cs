@@ -115,6 +115,7 @@ namespace RoadApp
             // For seven names this is row 19, one past the last point splitter at row 17.
             Grid.SetRow(sp1, (colName.Length) * 2 + 5);
             Grid.SetColumnSpan(sp1, 17);
+            this.gridParameters.Children.Add(sp1);
         }
 
         void Btn_Click(object sender, RoutedEventArgs e)

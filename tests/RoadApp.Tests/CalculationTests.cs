@@ -10,6 +10,7 @@ namespace RoadApp.Tests
     /// Strength and traffic calculations through Calculation and CalculationCommonVariable, joined
     /// as MainWindow joins them (setCalcToVariant, setGruntLayerToVariantCalc, Set_Rasch_Param).
     /// </summary>
+    [Collection("source.db")]
     public class CalculationTests
     {
         // Zone II, subzone 2, capital pavement, category III, reliability 0.95, load A1.

@@ -1,6 +1,7 @@
 namespace RoadApp.Tests
 {
     using System;
+    using System.Data.SQLite;
     using System.IO;
     using System.Linq;
     using Xunit;
@@ -8,8 +9,9 @@ namespace RoadApp.Tests
     /// <summary>
     /// The catalog selection on the shipped source.db, which the build copies into the test
     /// output. DataBase opens "source.db" relative to the working directory, so each test starts
-    /// from the output folder.
+    /// from the output folder; CalculationTests share the collection, as they read it too.
     /// </summary>
+    [Collection("source.db")]
     public class DatabaseTests
     {
         public DatabaseTests()
@@ -42,6 +44,35 @@ namespace RoadApp.Tests
             Assert.Equal(new[] { 2, 1, 1 }, lower.materials.Select(m => m.mat));
             Assert.Equal((3200.0, 4500.0, 9.8, 2400.0), (lower.selectedMaterial.e10, lower.selectedMaterial.ei, lower.selectedMaterial.r0, lower.selectedMaterial.ro));
             Assert.Equal(new[] { 2, 1004, 1004 }, layers.Skip(1).Take(3).Select(l => l.selectedMaterial.mat));
+        }
+
+        [Fact]
+        public void LayerWithoutMaterialRowsGivesNoVariantsRatherThanAPartialList()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            File.Copy("source.db", Path.Combine(dir, "source.db"));
+            using (SQLiteConnection db = new SQLiteConnection("Data Source=" + Path.Combine(dir, "source.db") + "; Version=3;"))
+            {
+                db.Open();
+                // The material lists of the lower surface layer (ml 2 and 3) lose their rows.
+                using (SQLiteCommand command = new SQLiteCommand("DELETE FROM lmat_cmat WHERE idml IN (@dense, @porous)", db))
+                {
+                    command.Parameters.AddWithValue("@dense", 2);
+                    command.Parameters.AddWithValue("@porous", 3);
+                    Assert.True(command.ExecuteNonQuery() > 0);
+                }
+            }
+            try
+            {
+                Directory.SetCurrentDirectory(dir);
+                Assert.Empty(Select("0.95", 2.0).allVariantsLayers);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+                Directory.Delete(dir, true);
+            }
         }
 
         [Theory]

@@ -90,5 +90,31 @@ namespace RoadApp.Tests
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void SourceParametersTableDrawsItsRowLines()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dxf");
+            global::RoadApp.Drawing.Drawing drawing = new global::RoadApp.Drawing.Drawing("Схема", path);
+            drawing.drawTableSourceParameters(new List<global::RoadApp.Drawing.DrawingParameter>(), new List<global::RoadApp.Drawing.DrawingParameter>());
+            drawing.createDocument();
+            string[] lines = File.ReadAllLines(path);
+            File.Delete(path);
+
+            // LINE entities as start and end points (group codes 10, 20, 11, 21).
+            List<string> segments = new List<string>();
+            for (int i = 0; i + 1 < lines.Length; i += 2)
+            {
+                if (lines[i].Trim() == "0" && lines[i + 1] == "LINE")
+                {
+                    Dictionary<string, string> point = new Dictionary<string, string>();
+                    for (int j = i + 2; j + 1 < lines.Length && lines[j].Trim() != "0"; j += 2)
+                        point[lines[j].Trim()] = lines[j + 1].Trim();
+                    segments.Add($"{point["10"]},{point["20"]}-{point["11"]},{point["21"]}");
+                }
+            }
+            for (int row = 0; row <= 6; row++)
+                Assert.Contains($"0.0,{row * 25}.0-125.0,{row * 25}.0", segments);
+        }
     }
 }

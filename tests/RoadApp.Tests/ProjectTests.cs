@@ -52,6 +52,21 @@ namespace RoadApp.Tests
         }
 
         [Fact]
+        public void OpenRefusesAFileHoldingTypesOutsideTheProject()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".adp");
+            BinarySerialization.WriteToBinaryFile(path, new System.Collections.Hashtable { { "ObjectName", "Обход" } });
+            try
+            {
+                Assert.Throws<System.Runtime.Serialization.SerializationException>(() => BinarySerialization.ReadFromBinaryFile<Summary>(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void WordReportHoldsCommonDataLayersReportAndNdsTable()
         {
             Summary summary = SolvedProject();
