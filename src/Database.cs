@@ -243,12 +243,12 @@ namespace RoadApp
 
                             using (SQLiteCommand command = new SQLiteCommand(shortname, dbcon))
                             {
-                                using (SQLiteDataReader readerLMaerial = command.ExecuteReader())
+                                using (SQLiteDataReader readerLMaterial = command.ExecuteReader())
                                 {
                                     List<String> _shorts = new List<string>();
-                                    while (readerLMaerial.Read()) // построчное чтение
+                                    while (readerLMaterial.Read()) // построчное чтение
                                     {
-                                        string l_fnm = Convert.ToString(readerLMaerial["fnm"]);
+                                        string l_fnm = Convert.ToString(readerLMaterial["fnm"]);
                                         _shorts.Add(l_fnm.Trim());
                                     }
 

@@ -56,7 +56,7 @@ namespace RoadApp
         /// Sets the additional layer's modulus from the spinner and recalculates the variant. It
         /// does nothing until a calculation with an additional layer exists.
         /// </summary>
-        private void UInumericUpDown_МодульУругостиДопСлой_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double?> e)
+        private void UInumericUpDown_МодульУпругостиДопСлой_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double?> e)
         {
 			NumericUpDown textBox = (NumericUpDown)sender;
 
@@ -154,7 +154,7 @@ namespace RoadApp
 
             // Writing the spinner value also fires its ValueChanged handler. That copies the
             // modulus into the additional layer only if one already exists.
-            v.UInumericUpDown_МодульУругостиДопСлой.Value = CalculationCommonVariable.E_add_layer[selectedLayer - 1];
+            v.UInumericUpDown_МодульУпругостиДопСлой.Value = CalculationCommonVariable.E_add_layer[selectedLayer - 1];
 
             v.calc.Constr.IsAdditionalLayer = true;
 
@@ -265,7 +265,7 @@ namespace RoadApp
             Grid.SetRow(textBlock1, 0);
             Grid.SetColumn(textBlock1, 2);
 
-            NumericUpDown МодульУругостиДопСлой = new NumericUpDown();
+            NumericUpDown МодульУпругостиДопСлой = new NumericUpDown();
             TextBlock textBlockNotEditableНаименование = new TextBlock();
 
             if (editableEs)
@@ -278,20 +278,20 @@ namespace RoadApp
                 if (variant.calc != null && variant.calc.Constr != null && variant.calc.Constr.additionalLayer != null)
                     E = variant.calc.Constr.additionalLayer.Es;
 
-                МодульУругостиДопСлой.Value = E;
-                МодульУругостиДопСлой.Height = 40;
-                МодульУругостиДопСлой.HorizontalAlignment = HorizontalAlignment.Stretch;
-                МодульУругостиДопСлой.VerticalAlignment = VerticalAlignment.Center;
-                МодульУругостиДопСлой.TextAlignment = TextAlignment.Center;
-                МодульУругостиДопСлой.Minimum = 1;
+                МодульУпругостиДопСлой.Value = E;
+                МодульУпругостиДопСлой.Height = 40;
+                МодульУпругостиДопСлой.HorizontalAlignment = HorizontalAlignment.Stretch;
+                МодульУпругостиДопСлой.VerticalAlignment = VerticalAlignment.Center;
+                МодульУпругостиДопСлой.TextAlignment = TextAlignment.Center;
+                МодульУпругостиДопСлой.Minimum = 1;
                 // The handler is attached after Value is set, so the initial value does not
                 // trigger a solve.
-                МодульУругостиДопСлой.ValueChanged += UInumericUpDown_МодульУругостиДопСлой_ValueChanged;
+                МодульУпругостиДопСлой.ValueChanged += UInumericUpDown_МодульУпругостиДопСлой_ValueChanged;
                 // This spinner is kept on the variant so that choosing a new layer type in the
                 // combo box can push that type's modulus into it.
-                variant.UInumericUpDown_МодульУругостиДопСлой = МодульУругостиДопСлой;
-                Grid.SetRow(МодульУругостиДопСлой, 0);
-                Grid.SetColumn(МодульУругостиДопСлой, 10);
+                variant.UInumericUpDown_МодульУпругостиДопСлой = МодульУпругостиДопСлой;
+                Grid.SetRow(МодульУпругостиДопСлой, 0);
+                Grid.SetColumn(МодульУпругостиДопСлой, 10);
             }
             else {
                 textBlockNotEditableНаименование.Text = "Определяется\nрасчетом";
@@ -355,7 +355,7 @@ namespace RoadApp
             grid.Children.Add(comboBox1);
             if (editableEs)
             {
-                grid.Children.Add(МодульУругостиДопСлой);
+                grid.Children.Add(МодульУпругостиДопСлой);
             }
             else {
                 grid.Children.Add(textBlockNotEditableНаименование);
@@ -466,7 +466,7 @@ namespace RoadApp
                 Grid.SetRow(МодульУпругостиГрунт, 0);
                 Grid.SetColumn(МодульУпругостиГрунт, 10);
                 grid.Children.Add(МодульУпругостиГрунт);
-                variant.UInumericUpDown_МодульУругости = МодульУпругостиГрунт;
+                variant.UInumericUpDown_МодульУпругости = МодульУпругостиГрунт;
             }
             else {
                 textBlockНеРедактируемыйМодульУпругостиГрунт.Text = $"{lastE}";

@@ -151,18 +151,18 @@ namespace RoadApp
 
         }
 
-        public void setGruntLayerToVariantCalc(VariantTabSheet varinat, int indexGrunt = 1)
+        public void setGruntLayerToVariantCalc(VariantTabSheet variant, int indexGrunt = 1)
         {
-            Calculation calculation = varinat.calc;
+            Calculation calculation = variant.calc;
             CalculationLayer calculationLayerGrunt;
 
 
 
-            foreach (CalculationLayer lr in varinat.calc.Constr.Layers)
+            foreach (CalculationLayer lr in variant.calc.Constr.Layers)
             {
                 if (lr.isGrunt)
                 {
-                    varinat.calc.Constr.Layers.Remove(lr);
+                    variant.calc.Constr.Layers.Remove(lr);
                     break;
                 }
             }
@@ -199,7 +199,7 @@ namespace RoadApp
             calculation.Nmedia = calculation.Constr.Layers.Count;
         }
 
-        public double getEGrunt(VariantTabSheet varinat, int indexGrunt = 1)
+        public double getEGrunt(VariantTabSheet variant, int indexGrunt = 1)
         {
             Calculation calculation = new Calculation();
             CalculationLayer calculationLayerGrunt = new CalculationLayer();
@@ -215,56 +215,56 @@ namespace RoadApp
             return calculationLayerGrunt.Es;
         }
 
-        public void deleteAdditionalLayerFromVariantCalc(VariantTabSheet varinat)
+        public void deleteAdditionalLayerFromVariantCalc(VariantTabSheet variant)
         {
-            varinat.calc.Constr.Layers.Remove(varinat.calc.Constr.additionalLayer);
-            varinat.calc.Constr.IsAdditionalLayer = false;
-            varinat.calc.Nmedia = varinat.calc.Constr.Layers.Count;
+            variant.calc.Constr.Layers.Remove(variant.calc.Constr.additionalLayer);
+            variant.calc.Constr.IsAdditionalLayer = false;
+            variant.calc.Nmedia = variant.calc.Constr.Layers.Count;
 
         }
 
-        public void setAdditionalLayerToVariantCalc(VariantTabSheet varinat, int indexAddLayer = 1, double h = 0.2)
+        public void setAdditionalLayerToVariantCalc(VariantTabSheet variant, int indexAddLayer = 1, double h = 0.2)
         {
-            Calculation calculation = varinat.calc;
-            CalculationLayer calculationLayerAddtional = new CalculationLayer();
+            Calculation calculation = variant.calc;
+            CalculationLayer calculationLayerAdditional = new CalculationLayer();
 
-            if (calculation.Constr.additionalLayer != null) { deleteAdditionalLayerFromVariantCalc(varinat); }
+            if (calculation.Constr.additionalLayer != null) { deleteAdditionalLayerFromVariantCalc(variant); }
 
-            calculationLayerAddtional.isAdditional = true;
-            calculationLayerAddtional.Type = 6;
-            calculationLayerAddtional.Mat = 2000;
-            calculationLayerAddtional.Name = " ";
-            calculationLayerAddtional.Nu = 0.25;
-            calculationLayerAddtional.H = h;
-            calculation.Constr.Layers.Insert(calculation.Constr.Layers.Count - 1, calculationLayerAddtional);
+            calculationLayerAdditional.isAdditional = true;
+            calculationLayerAdditional.Type = 6;
+            calculationLayerAdditional.Mat = 2000;
+            calculationLayerAdditional.Name = " ";
+            calculationLayerAdditional.Nu = 0.25;
+            calculationLayerAdditional.H = h;
+            calculation.Constr.Layers.Insert(calculation.Constr.Layers.Count - 1, calculationLayerAdditional);
 
             calculation.Constr.IsAdditionalLayer = true;
             calculation.Constr.Num += 1;
 
-            calculationLayerAddtional.Num = calculation.Constr.Num;
-            varinat.AdditionalLayer = indexAddLayer;
+            calculationLayerAdditional.Num = calculation.Constr.Num;
+            variant.AdditionalLayer = indexAddLayer;
             calculation.Ad_type_add_layer = indexAddLayer;
             calculation.kW[1] = 0.0;
-            calculationLayerAddtional.Es = CalculationCommonVariable.E_add_layer[calculation.Ad_type_add_layer - 1];
-            calculationLayerAddtional.Name = cv.Add_layer_text[calculation.Ad_type_add_layer - 1];
-            calculationLayerAddtional.Esd = calculationLayerAddtional.Es;
-            calculationLayerAddtional.Et = calculationLayerAddtional.Es;
+            calculationLayerAdditional.Es = CalculationCommonVariable.E_add_layer[calculation.Ad_type_add_layer - 1];
+            calculationLayerAdditional.Name = cv.Add_layer_text[calculation.Ad_type_add_layer - 1];
+            calculationLayerAdditional.Esd = calculationLayerAdditional.Es;
+            calculationLayerAdditional.Et = calculationLayerAdditional.Es;
 
             if (calculation.Ad_type_add_layer < 5)
             {
-                calculationLayerAddtional.Fid = calculation.Set_fi_gr(cv, calculation.kW[1], calculation.Ad_type_add_layer, cv.SNp);
-                calculationLayerAddtional.Fis = calculation.Set_fi_gr(cv, calculation.kW[1], calculation.Ad_type_add_layer, 1.0);
-                calculationLayerAddtional.M_sz = calculation.Set_c_gr(cv, calculation.kW[1], calculation.Ad_type_add_layer, cv.SNp);
-                calculationLayerAddtional.M_st = calculation.Set_c_gr(cv, calculation.kW[1], calculation.Ad_type_add_layer, 1.0);
-                calculationLayerAddtional.Ro = cv.tab_ro[calculation.Ad_type_add_layer - 1];
+                calculationLayerAdditional.Fid = calculation.Set_fi_gr(cv, calculation.kW[1], calculation.Ad_type_add_layer, cv.SNp);
+                calculationLayerAdditional.Fis = calculation.Set_fi_gr(cv, calculation.kW[1], calculation.Ad_type_add_layer, 1.0);
+                calculationLayerAdditional.M_sz = calculation.Set_c_gr(cv, calculation.kW[1], calculation.Ad_type_add_layer, cv.SNp);
+                calculationLayerAdditional.M_st = calculation.Set_c_gr(cv, calculation.kW[1], calculation.Ad_type_add_layer, 1.0);
+                calculationLayerAdditional.Ro = cv.tab_ro[calculation.Ad_type_add_layer - 1];
             }
             else
             {
-                calculationLayerAddtional.Fid = 0;
-                calculationLayerAddtional.Fis = 0;
-                calculationLayerAddtional.M_sz = 0;
-                calculationLayerAddtional.M_st = 0;
-                calculationLayerAddtional.Ro = 1850;
+                calculationLayerAdditional.Fid = 0;
+                calculationLayerAdditional.Fis = 0;
+                calculationLayerAdditional.M_sz = 0;
+                calculationLayerAdditional.M_st = 0;
+                calculationLayerAdditional.Ro = 1850;
             }
 
             calculation.Nmedia = calculation.Constr.Layers.Count;

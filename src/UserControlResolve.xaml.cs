@@ -12,14 +12,14 @@ namespace RoadApp
     /// </summary>
     public partial class UserControlResolve : UserControl
     {
-        public VariantTabSheet varaint;
+        public VariantTabSheet variant;
         public MainWindow context;
         HelperLayerGridBuilder helperLayer;
         public int action = 0;
 
         public UserControlResolve(VariantTabSheet v, MainWindow c)
         {
-            varaint = v;
+            variant = v;
             context = c;
             helperLayer = new HelperLayerGridBuilder(context);
             InitializeComponent();

@@ -32,9 +32,9 @@ namespace RoadApp
         [NonSerialized]
         public TextBlock UItxtBlock_МодульУпругостиГрунт;
         [NonSerialized]
-        public NumericUpDown UInumericUpDown_МодульУругости;
+        public NumericUpDown UInumericUpDown_МодульУпругости;
         [NonSerialized]
-        public NumericUpDown UInumericUpDown_МодульУругостиДопСлой;
+        public NumericUpDown UInumericUpDown_МодульУпругостиДопСлой;
 
         public VariantTabSheet Clone()
         {
