@@ -33,12 +33,12 @@ namespace RoadApp
             Calculation first = variants[0].calc;
             if (point < 0 || point >= first.Nds_names_point.Length || parameter < 0 || parameter >= first.Nds_names_parameters.Length) return;
 
-            ObservableCollection<TestClass> items = new ObservableCollection<TestClass>();
+            ObservableCollection<NdsComparisonBar> items = new ObservableCollection<NdsComparisonBar>();
             double max = 0;
             foreach (VariantTabSheet v in variants)
             {
                 double value = v.calc.Nds_result[point, parameter];
-                items.Add(new TestClass
+                items.Add(new NdsComparisonBar
                 {
                     Category = $"Вариант {v.Номер}",
                     Number = value,
@@ -46,7 +46,7 @@ namespace RoadApp
                 });
                 max = Math.Max(max, Math.Abs(value));
             }
-            foreach (TestClass item in items)
+            foreach (NdsComparisonBar item in items)
             {
                 item.BarLength = max > 0 ? Math.Abs(item.Number) / max * MaxBarLength : 0;
             }

@@ -1009,7 +1009,7 @@ namespace RoadApp
         /// <summary>
         /// Событие переключения вкладки
         /// </summary>
-        void btnCompareNdsVariant(object sender, MyEventArgs e)
+        void btnCompareNdsVariant(object sender, NdsCellEventArgs e)
         {
             context.tabControlVariantNds.SelectedIndex = context.tabControlVariantNds.Items.Count - 1;
         }

@@ -8,7 +8,7 @@ using MahApps.Metro.Controls.Dialogs;
 namespace RoadApp
 {
     /// <summary>
-    /// Логика взаимодействия для MainWindowProject.xaml
+    /// Логика взаимодействия для MainWindowProjectIO.xaml
     /// </summary>
     public partial class MainWindowProjectIO : MetroWindow
     {

@@ -13,6 +13,6 @@ namespace RoadApp
     {
         public string SeriesDisplayName { get; set; }
         public string SeriesDescription { get; set; }
-        public ObservableCollection<TestClass> Items { get; set; }
+        public ObservableCollection<NdsComparisonBar> Items { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace RoadApp
     public partial class TabTableNDS : MetroContentControl
     {
         public Summary summary;
-        public event EventHandler<MyEventArgs> btnCompareNdsVariant_Click;
+        public event EventHandler<NdsCellEventArgs> btnCompareNdsVariant_Click;
 
         /// <summary>
         /// The XAML already defines four rows, so generated content starts at row 4. Each point
@@ -83,7 +83,7 @@ namespace RoadApp
                         // Btn_Click was attached first, so summary indexes are set before this
                         // event fires. The event is raised without a null check, so a subscriber
                         // must exist before a comparable cell is clicked.
-                        k.Click += (o, args) => { btnCompareNdsVariant_Click(this, new MyEventArgs()); };
+                        k.Click += (o, args) => { btnCompareNdsVariant_Click(this, new NdsCellEventArgs()); };
                     }
                     
 

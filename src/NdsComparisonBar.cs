@@ -4,7 +4,7 @@ namespace RoadApp
     /// One bar of the НДС comparison: the variant's name and its value at the chosen point and
     /// parameter. BarLength is the value's size scaled by DiagramNDSViewModel for drawing.
     /// </summary>
-    public class TestClass
+    public class NdsComparisonBar
     {
         public string Category { get; set; }
         public double Number { get; set; }

@@ -8,13 +8,13 @@ namespace RoadApp
     /// <summary>
     /// Carries a point row and parameter column of the stress table.
     /// </summary>
-    public class MyEventArgs : EventArgs
+    public class NdsCellEventArgs : EventArgs
     {
         public int indexPoint { get; set; }
 
         public int indexParameter { get; set; }
 
-        public MyEventArgs()
+        public NdsCellEventArgs()
         {
         }
 
