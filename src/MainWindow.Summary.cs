@@ -9,7 +9,6 @@ using System.Windows;
 
 
 using System.Windows.Controls;
-using IDrawing = netDxf;
 
 
 

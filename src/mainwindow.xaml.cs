@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows.Media;
 using System.Windows.Documents;
-using IDrawing = netDxf;
 using static RoadApp.Calculation;
 using System.Runtime;
 using MahApps.Metro.Controls.Dialogs;
