@@ -422,7 +422,7 @@ namespace RoadApp
                 // Displacements and strains are not scaled.
                 FE[num_lay - i - 1] = (float)con.Layers[i].Es * 1000000f;
                 FNU[num_lay - i - 1] = (float)con.Layers[i].Nu;
-                FH[num_lay - i - 1] = (float)con.Layers[i].H; ;
+                FH[num_lay - i - 1] = (float)con.Layers[i].H;
             }
             nds_solve_(ref R, ref Z, ref FE[0], ref FE[1], ref FE[2], ref FE[3], ref FE[4], ref FE[5], ref FE[6], ref FNU[0], ref FNU[1], ref FNU[2], ref FNU[3], ref FNU[4], ref FNU[5], ref FNU[6], ref FH[0], ref FH[1], ref FH[2], ref FH[3], ref FH[4], ref FH[5], ref FH[6], ref adl, ref Pint, ref abserr, ref relerr, ref eps, ref shag, ref maxdl, ref pnorm, out Uz, out Ur, out Sz, out Trz, out Sr, out Stet, out Er, out Erz, out Ez, out Etet, ref Nmedia);
             Sz = Sz / 1000000;

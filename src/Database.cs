@@ -102,12 +102,8 @@ namespace RoadApp
             try
             {
                 // The relative data source resolves against the process working directory.
-                SQLiteConnection connection = new SQLiteConnection("Data Source=source.db; Version=3;"); // соединение с источником данных
-                if (connection != null)
-                {
-                    string connectionString = connection.ConnectionString; // строка соединения
-                    // создание соединения
-                    using (SQLiteConnection dbcon = new SQLiteConnection(connectionString)) {
+                // создание соединения
+                using (SQLiteConnection dbcon = new SQLiteConnection("Data Source=source.db; Version=3;")) {
                         dbcon.Open();
                             using (SQLiteCommand command = new SQLiteCommand(query, dbcon))
                             {
@@ -261,7 +257,6 @@ namespace RoadApp
                             }
                         }
                 }
-            }
         }
             catch (Exception ex) {
               Console.WriteLine(ex.Message);

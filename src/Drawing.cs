@@ -94,7 +94,6 @@ namespace RoadApp.Drawing
                     l1hor.Layer = new Layer(layer);
                     document.AddEntity(l1hor);
                     //текст
-                    double textSize = row.text.Length * table.letterWidth-20;
                     double textShift = 10;
                     var align = netDxf.Entities.MTextAttachmentPoint.MiddleLeft;
                     if (coll.align == "center")
@@ -116,11 +115,9 @@ namespace RoadApp.Drawing
                     }
                     // Anchored at the vertical middle of the row. The wrap width leaves 10 units
                     // inside the column.
-                    MText t = new MText(new Vector3(table.x + shiftColl + textShift, table.y - shiftRowBy + row.height / 2, 0), table.fontSize, (double)(coll.width - 10));
+                    MText t = new MText(new Vector3(table.x + shiftColl + textShift, table.y - shiftRowBy + row.height / 2, 0), table.fontSize, coll.width - 10);
                     t.AttachmentPoint = align;
                     t.Layer = new Layer(layer);
-                    Text t2 = new Text(row.text,new Vector3(table.x + shiftColl + textShift, table.y - shiftRowBy + row.height / 2,0),table.fontSize);
-                    t2.Layer = new Layer(layer);
                     t.Write(row.text);
                     document.AddEntity(t);
                 }

@@ -26,9 +26,6 @@ namespace RoadApp
             // Variant blocks start below the main tables and stack downward, so y only ever
             // decreases as variants are added.
             int y = -800;
-            // deltaY is never read; the spacing comes from the height returned by
-            // drawTableVariant.
-            int deltaY = -2000;
             foreach (VariantTabSheet variant in this.summary.ВариантыОтмеченные)
             {
 
@@ -174,17 +171,6 @@ namespace RoadApp
             double y3 = Math.Min(y1, y2);
             double y4 = Math.Max(y1, y2);
 
-            // step, delta and the inset points are computed but not used in this method.
-            double step = 7;
-            double delta = step * 2.5;
-
-
-            double x3_point = x3 + step * 2;
-            double x4_point = x4 - step * 2;
-            double y3_point = y3 + step * 2;
-            double y4_point = y4 - step * 2;
-
-
             // A closed rectangle acts as the hatch boundary. Its vertex order does not matter for
             // a closed outline.
             LwPolyline lwPolyline = new LwPolyline();
@@ -223,16 +209,6 @@ namespace RoadApp
             double x4 = Math.Max(x1, x2);
             double y3 = Math.Min(y1, y2);
             double y4 = Math.Max(y1, y2);
-
-            double step = 7;
-            double delta = step * 2.5;
-
-
-            double x3_point = x3 + step * 2;
-            double x4_point = x4 - step * 2;
-            double y3_point = y3 + step * 2;
-            double y4_point = y4 - step * 2;
-
 
             LwPolyline lwPolyline = new LwPolyline();
             lwPolyline.Vertexes.Add(new LwPolylineVertex(x3, y3));
@@ -282,7 +258,6 @@ namespace RoadApp
             double x3_point = x3 + step * 2;
             double x4_point = x4 - step * 2;
             double y3_point = y3 + step * 2;
-            double y4_point = y4 - step * 2;
 
 
             // The row count uses a 10.5 unit pitch (step 7 plus 3.5), but rows are placed every 14
@@ -395,7 +370,6 @@ namespace RoadApp
             double x3_point = x3 + diameter / 2;
             double x4_point = x4;
             double y3_point = y3 + diameter / 2;
-            double y4_point = y4;
 
 
             // If the rectangle is shorter than 20 units, numberOfRows is 0. The division on the
@@ -449,7 +423,6 @@ namespace RoadApp
             double x3_point = x3 + step * 2;
             double x4_point = x4 - step * 2;
             double y3_point = y3 + step * 2;
-            double y4_point = y4 - step * 2;
 
 
             int numberOfRows = Convert.ToInt32(Math.Truncate((y4 - y3) / (step + step / 2)));
@@ -498,11 +471,6 @@ namespace RoadApp
         /// </summary>
         public void setHatchByMaterial(DxfDocument document, VariantTabSheet variant, CalculationLayer layer, double x1, double y1, double x2, double y2)
         {
-            double x3 = Math.Min(x1, x2);
-            double x4 = Math.Max(x1, x2);
-            double y3 = Math.Min(y1, y2);
-            double y4 = Math.Max(y1, y2);
-
             int Mat = layer.Mat;
             if (layer.isAdditional)
             {
@@ -546,7 +514,6 @@ namespace RoadApp
         /// </summary>
         public void drawConstructionScheme(VariantTabSheet variant, double x = 0, double y = -800, double widthConstruction = 200, bool withAnnotation = false)
         {
-            int variantNumber = variant.Номер;
             double scale = 5;
             double fontHeightMini = 10;
             double heightAll = 0;
@@ -635,9 +602,6 @@ namespace RoadApp
                 this.drawing.document.AddEntity(line3);
                 this.drawing.document.AddEntity(line4);
 
-                DimensionStyle DimStyle = new DimensionStyle("ConstructionScheme");
-                // These settings change the shared dimensionStyle, not the DimStyle just created,
-                // so every dimension in this method uses the same style object.
                 dimensionStyle.DimSuffix = "";
                 dimensionStyle.LengthPrecision = 2;
                 dimensionStyle.TextHeight = fontHeightMini;
@@ -653,7 +617,6 @@ namespace RoadApp
 
             }
 
-            DimensionStyle DimStyle1 = new DimensionStyle("ConstructionScheme");
             dimensionStyle.DimSuffix = "";
             dimensionStyle.LengthPrecision = 2;
             dimensionStyle.TextHeight = fontHeightMini;
@@ -716,7 +679,6 @@ namespace RoadApp
         /// </summary>
         public double drawLevelScheme(VariantTabSheet variant, double x = 0, double y = -800, double widthConstruction = 200, bool withAnnotation = false)
         {
-            int variantNumber = variant.Номер;
             double scale = 5;
             double fontHeightMini = 10;
             double heightAll = 0;
@@ -857,7 +819,6 @@ namespace RoadApp
         /// </summary>
         public double drawTableVariant(VariantTabSheet variant, double x = 0, double y = -800)
         {
-            int numberVariant = variant.Номер;
             this.drawConstructionScheme(variant, x + 825, y - 150, 200, withAnnotation: false);
             this.drawConstructionScheme(variant, x + 2000, y, 250, withAnnotation: true);
             double heightVariantTable = this.drawLevelScheme(variant, x + 2500, y, 250, withAnnotation: true);
@@ -952,19 +913,9 @@ namespace RoadApp
 
                 }
             };
-            TableRows tableNDSModul = new TableRows
-            {
-                items = new List<TableRow> {
-                    new TableRow { text = "НДС, МПа", height = 70 }
-
-
-
-                }
-            };
             String textUprug = "";
             String textSdvig = "";
             String textIzg = "";
-            String textNDS = "";
             int countHeight = 0;
             // Rows are indexed by calculation layers but use heightRows, which is built from
             // variant.Слои plus the additional and subgrade rows. The counts must match, or
@@ -1040,7 +991,6 @@ namespace RoadApp
 
             int countLayerAB = 0;
             int heightLayersAB = 0;
-            int allHeightRows = 0;
             // heightLayersAB sums the rows of bituminous layers, those with code below 1000,
             // assuming they come first. The bending result row spans exactly those rows.
             variant.Слои.ForEach(layer =>
@@ -1050,8 +1000,6 @@ namespace RoadApp
                     heightLayersAB += heightRows[countLayerAB];
                     countLayerAB += 1;
                 }
-                // allHeightRows is accumulated but not used.
-                allHeightRows += heightRows[countLayerAB];
 
 
             });

@@ -87,7 +87,7 @@ namespace RoadApp
         {
 			NumericUpDown textBox = (NumericUpDown)sender;
 
-			VariantTabSheet v = (VariantTabSheet)context.summary.ВариантыОтмеченные[context.summary.НомерПересчитываемогоВарианта];
+			VariantTabSheet v = context.summary.ВариантыОтмеченные[context.summary.НомерПересчитываемогоВарианта];
 
             // Solve runs only when the value really differs from the stored one. Setting the
             // spinner's initial value, or entering the same thickness again, then does not trigger
@@ -146,7 +146,7 @@ namespace RoadApp
 
             // Combo index 0 becomes layer number 1. E_add_layer is indexed by the 0-based value,
             // so selectedLayer - 1 reads the entry for the chosen item.
-            int selectedLayer = ((ComboBox)sender).SelectedIndex + 1;
+            int selectedLayer = obj.SelectedIndex + 1;
 
             int idOfTab = context.summary.НомерПересчитываемогоВарианта;
 
@@ -197,7 +197,7 @@ namespace RoadApp
             }
 
 			// Index 0 of the soil list disables solving. Any other soil enables it.
-			context.summary.SolveIsActive = (selectedGrunt == 0 ? false : true);
+			context.summary.SolveIsActive = selectedGrunt != 0;
 		}
 
         /// <summary>
@@ -626,7 +626,7 @@ namespace RoadApp
                         imgsrc.BeginInit();
                         imgsrc.UriSource = new Uri("pack://application:,,,/RoadApp;Component/" + textImage);
                         imgsrc.EndInit();
-                        pic.Source = imgsrc; ;
+                        pic.Source = imgsrc;
                         Grid.SetRow(pic, i * 2 + 4);
                         Grid.SetColumn(pic, 6);
 
@@ -828,7 +828,7 @@ namespace RoadApp
                             // Only the last catalog layer gets an editable thickness.
                             // TxtBoxТолщина_ValueChanged writes to Слои.Last() and
                             // lastCatalogLayer, which is that layer.
-                            bool isLastLayer = ((j == (list[i].Слои.Count - 1)) ? true : false);
+                            bool isLastLayer = j == list[i].Слои.Count - 1;
                             if (isLastLayer)
                             {
                                 numericUpDown3.Value = list[i].Слои[j].Толщина;

@@ -37,7 +37,6 @@ namespace RoadApp
 
             D_text = (cv.D * 100).ToString();
             P_text = (cv.P).ToString();
-            string commonText = "";
             string textCommonSummary = "";
             textCommonSummary += string.Format("Дорожно-климатическая зона: {0}", summary.D_klim_zone_fulltext) + "\n" +
               string.Format("Тип дорожной одежды: {0}", summary.Type_dor_od_text) + "\n" +
@@ -59,7 +58,6 @@ namespace RoadApp
         public void setCalcToVariant(VariantTabSheet variant, int variantIndex = 0)
         {
             Calculation calculation = new Calculation();
-            string textResult = "";
 
             variant.calc = calculation;
             calculation.delta = summary.Popravka_vlazh;
@@ -70,10 +68,6 @@ namespace RoadApp
 
             calculation.Constr.Id = variantIndex;
             calculation.Constr.Num = 0;
-
-            textResult += string.Format("Вариант {0}", variantIndex) + "\n";
-            textResult += variant.Наименование + "\n";
-            textResult += "-------------------------------------------\n\n";
 
             int countLayer = 0;
             foreach (VariantLayerGrid layer in variant.Слои)
@@ -131,9 +125,6 @@ namespace RoadApp
 
 
                 calculation.Constr.Layers.Add(calculationLayer);
-
-                textResult += string.Format("Слой {0}", countLayer) + "\n";
-                textResult += calculationLayer.textSummary + "\n\n";
 
                
                 calculation.Constr.Num += 1;
@@ -555,7 +546,7 @@ namespace RoadApp
             }
             else
             {
-                if (e.Text.ToString() == allowedDecimalSepar) return;
+                if (e.Text == allowedDecimalSepar) return;
                 e.Handled = true; return;
             }
         }

@@ -214,7 +214,7 @@ namespace RoadApp{
             prepareDataPressures();
 
             // Автоматически устанавливаем дополнительные поля
-            context.summary.Kat_dor = (context.ComboBox_Cat.SelectedIndex) + 1;
+            context.summary.Kat_dor = context.ComboBox_Cat.SelectedIndex + 1;
             // Road category and climate zone have to be copied into cv before Get_Tsl is called,
             // so that the recommended lifetime uses them.
             context.cv.Kat_dor = context.summary.Kat_dor;
@@ -443,8 +443,7 @@ namespace RoadApp{
             for (int i = 0; i < UI_PressureInputs.Count; i++) {
                 // A blank box counts as zero; any other text that is not an integer makes
                 // Convert.ToInt32 throw.
-                int number = UI_PressureInputs[i].Text.Trim() != "" ? Convert.ToInt32(UI_PressureInputs[i].Text) : 0;
-                n_1m[i] = number;
+                n_1m[i] = UI_PressureInputs[i].Text.Trim() != "" ? Convert.ToInt32(UI_PressureInputs[i].Text) : 0;
             }
 
             context.summary.N_1m = n_1m;
@@ -517,7 +516,7 @@ namespace RoadApp{
             }
             else
             {
-                if (e.Text.ToString() == decimalSeparator) return;
+                if (e.Text == decimalSeparator) return;
                 e.Handled = true;
             }
         }

@@ -39,8 +39,6 @@ namespace RoadApp
 
         public MainWindow()
         {
-            HelperLayerGridBuilder hHelperLayerGridBuilder = new HelperLayerGridBuilder(this);
-
             System.Globalization.CultureInfo customCulture = (System.Globalization.CultureInfo)System.Threading.Thread.CurrentThread.CurrentCulture.Clone();
             customCulture.NumberFormat.NumberDecimalSeparator = ".";
             System.Threading.Thread.CurrentThread.CurrentCulture = customCulture;
@@ -93,7 +91,6 @@ namespace RoadApp
             projectIsOpenedFile = false;
             projectOpenedFileName = "";
 
-            summary = null;
             summary = new Summary();
             this.cv = summary.cv;
             this.DataContext = null;
@@ -159,8 +156,7 @@ namespace RoadApp
 
             if (saveFileDialog.ShowDialog() == true)
             {
-                string fullPathName = saveFileDialog.FileName;
-                projectSaveOpenedFile(fullPathName);
+                projectSaveOpenedFile(saveFileDialog.FileName);
             }
 
         }
@@ -511,8 +507,7 @@ namespace RoadApp
 
             if (saveFileDialog.ShowDialog() == true)
             {
-                string fullPathName = saveFileDialog.FileName;
-                DrawingPrepareFile drawing = new DrawingPrepareFile(summary, fullPathName);
+                new DrawingPrepareFile(summary, saveFileDialog.FileName);
             }
         }
 
