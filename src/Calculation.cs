@@ -159,75 +159,59 @@ namespace RoadApp
             // M0 sits 1 mm above the top of the subgrade.
             z = Z_gr[0] - h;
             r = 0;
-            node node0 = new node(z, r);
-            Nodes.Add(node0);
+            Nodes.Add(new node(z, r));
             // M1 is at the bottom of the bound layers, Z_gr[0] - H_v.
             z = Z_gr[0] - H_v;
             r = 0;
-            node node1 = new node(z, r);
-            Nodes.Add(node1);
+            Nodes.Add(new node(z, r));
             switch (Constr.Layers.Count)
             {
                 case 7:
                     z = Z_gr[0] - H_v - Constr.Layers[num_ab].H;
                     r = 0;
-                    node node2 = new node(z, r);
-                    Nodes.Add(node2);
+                    Nodes.Add(new node(z, r));
                     z = Constr.Layers[5].H;
                     r = 0;
-                    node node3 = new node(z, r);
-                    Nodes.Add(node3);
+                    Nodes.Add(new node(z, r));
                     z = Constr.Layers[5].H;
                     r = 0.7;
-                    node node4 = new node(z, r);
-                    Nodes.Add(node4);
+                    Nodes.Add(new node(z, r));
                     break;
                 case 6:
                     // With six layers, either the extra layer takes M3/M4 and M2 is left empty, or
                     // M2 is used and M3/M4 are left empty.
                     if (Constr.IsAdditionalLayer)
                     {
-                        node node2a = null;
-                        Nodes.Add(node2a);
+                        Nodes.Add(null);
                         z = Constr.Layers[4].H;
                         r = 0;
-                        node node3a = new node(z, r);
-                        Nodes.Add(node3a);
+                        Nodes.Add(new node(z, r));
                         z = Constr.Layers[4].H;
                         r = 0.7;
-                        node node4a = new node(z, r);
-                        Nodes.Add(node4a);
+                        Nodes.Add(new node(z, r));
                     }
                     else
                     {
                         z = Constr.Layers[4].H;
                         r = 0;
-                        node node2a = new node(z, r);
-                        Nodes.Add(node2a);
-                        node node3a = null;
-                        Nodes.Add(node3a);
-                        node node4a = null;
-                        Nodes.Add(node4a);
+                        Nodes.Add(new node(z, r));
+                        Nodes.Add(null);
+                        Nodes.Add(null);
                     }
                     break;
                 // Five layers leave M2..M4 empty.
                 case 5:
-                    node node2_ = null;
-                    Nodes.Add(node2_);
-                    node node3_ = null;
-                    Nodes.Add(node3_);
-                    node node4_ = null;
-                    Nodes.Add(node4_);
+                    Nodes.Add(null);
+                    Nodes.Add(null);
+                    Nodes.Add(null);
                     break;
             }
             // M5 and M6 are at depth 0: on the axis, and at radius 0.7.
             z = 0;
             r = 0;
-            node node5 = new node(z, r);
-            Nodes.Add(node5);
+            Nodes.Add(new node(z, r));
             z = 0;r = 0.7;
-            node node6 = new node(z, r);
-            Nodes.Add(node6);
+            Nodes.Add(new node(z, r));
         }
 
         public string TextSolver
@@ -880,102 +864,101 @@ namespace RoadApp
         /// </summary>
         public void generateFullReport(CalculationCommonVariable cv)
         {
-            Calculation c = this;
             string s = cv.P.ToString();
-            string short_rep = "Коэффициент запаса по упругому прогибу: " + String.Format("{0:f3}", c.K_pr_zap) + "\n";
-            short_rep += "Коэффициент запаса по изгибу: " + String.Format("{0:f3}", c.K_is_zap) + "\n";
-            short_rep += "Коэффициент запаса по сдвигу в грунте: " + String.Format("{0:f3}", c.K_sd_zap[0]) + "\n";
-            if ((c.Constr.IsAdditionalLayer) && (c.Ad_type_add_layer < 5)) short_rep += "Коэффициент запаса по сдвигу в доп. слое: " + String.Format("{0:f3}", c.K_sd_zap[1]) + "\n";
-            c.short_report = short_rep;
-            c.active_report = String.Empty;
-            c.active_report += "Основные расчетные параметры: \n";
-            c.active_report += "============================\n";
-            c.active_report += cv.commonText;
-            c.active_report += "\n";
-            c.active_report += "-------------------------------------------\n";
-            c.active_report += "\n";
-            c.active_report += "       Расчет на упругий прогиб: \n";
-            c.active_report += "       ======================== \n";
-            c.active_report += "Минимальный требуемый общий модуль упругости конструкции " + String.Format("{0:f0}", c.E_pr) + " МПа \n";
-            c.active_report += "Массив расчетных общих модулей упругости, приведенных к границам конструкции, МПа: \n";
-            for (int i = 0; i < c.Constr.Layers.Count; i++)
+            string short_rep = "Коэффициент запаса по упругому прогибу: " + String.Format("{0:f3}", K_pr_zap) + "\n";
+            short_rep += "Коэффициент запаса по изгибу: " + String.Format("{0:f3}", K_is_zap) + "\n";
+            short_rep += "Коэффициент запаса по сдвигу в грунте: " + String.Format("{0:f3}", K_sd_zap[0]) + "\n";
+            if ((Constr.IsAdditionalLayer) && (Ad_type_add_layer < 5)) short_rep += "Коэффициент запаса по сдвигу в доп. слое: " + String.Format("{0:f3}", K_sd_zap[1]) + "\n";
+            short_report = short_rep;
+            active_report = String.Empty;
+            active_report += "Основные расчетные параметры: \n";
+            active_report += "============================\n";
+            active_report += cv.commonText;
+            active_report += "\n";
+            active_report += "-------------------------------------------\n";
+            active_report += "\n";
+            active_report += "       Расчет на упругий прогиб: \n";
+            active_report += "       ======================== \n";
+            active_report += "Минимальный требуемый общий модуль упругости конструкции " + String.Format("{0:f0}", E_pr) + " МПа \n";
+            active_report += "Массив расчетных общих модулей упругости, приведенных к границам конструкции, МПа: \n";
+            for (int i = 0; i < Constr.Layers.Count; i++)
             {
-                c.active_report += "    " + String.Format("{0:f0}", c.Egr[i]) + " \n";
+                active_report += "    " + String.Format("{0:f0}", Egr[i]) + " \n";
             }
-            c.active_report += "Требуемый коэффициент предельной прочности при прогибе: " + String.Format("{0:f2}", c.Ktab_pr) + "" + "\n";
-            c.active_report += "Расчетный коэффициент:                                  " + String.Format("{0:f3}", c.K_pr) + "" + "\n";
-            c.active_report += "Коэффициент запаса прочности при прогибе:               " + String.Format("{0:f1}", c.K_pr_zap * 100) + " %" + "\n";
-            if (c.K_pr_zap < 0) { c.active_report += "ПРОЧНОСТЬ НЕ ОБЕСПЕЧЕНА" + "\n"; }
-            else { c.active_report += "Прочность обеспечена!" + "\n" + "\n"; }
-            c.active_report += "-------------------------------------------\n";
+            active_report += "Требуемый коэффициент предельной прочности при прогибе: " + String.Format("{0:f2}", Ktab_pr) + "" + "\n";
+            active_report += "Расчетный коэффициент:                                  " + String.Format("{0:f3}", K_pr) + "" + "\n";
+            active_report += "Коэффициент запаса прочности при прогибе:               " + String.Format("{0:f1}", K_pr_zap * 100) + " %" + "\n";
+            if (K_pr_zap < 0) { active_report += "ПРОЧНОСТЬ НЕ ОБЕСПЕЧЕНА" + "\n"; }
+            else { active_report += "Прочность обеспечена!" + "\n" + "\n"; }
+            active_report += "-------------------------------------------\n";
 
-            c.active_report += "\n";
-            c.active_report += "       Расчет на усталостное разрушение при изгибе: \n";
-            c.active_report += "       =========================================== \n";
-            c.active_report += "Растягивающее напряжение от единичной нагрузки " + String.Format("{0:f4}", c.S_r0) + " МПа \n";
-            c.active_report += "Давление в области контакта колеса с покрытием: " + s + " МПа \n";
-            c.active_report += "Коэффициент, учитывающий особенности НДС под спаренным баллоном: " + String.Format("{0:f2}", c.k_v) + "" + "\n";
-            c.active_report += "Расчетное растягивающее напряжение: " + String.Format("{0:f4}", c.S_r) + " МПа" + "\n";
-            c.active_report += "Предельное сопротивление растяжению при изгибе: " + String.Format("{0:f2}", c.R_0) + " МПа" + "\n";
-            c.active_report += "Коэффициент учета усталостных явлений k1: " + String.Format("{0:f2}", c.K_1) + "" + "\n";
-            c.active_report += "Коэффициент учета погодно-климатических факторов: " + String.Format("{0:f2}", c.K_2) + "" + "\n";
-            c.active_report += "Коэффициент нормативного отклонения: " + String.Format("{0:f2}", c.t) + "" + "\n";
-            c.active_report += "Предельное растягивающее напряжение: " + String.Format("{0:f4}", c.R_n) + "" + "\n";
-            c.active_report += "Требуемый коэффициент предельной прочности при изгибе:  " + String.Format("{0:f2}", c.Ktab_is) + "" + "\n";
-            c.active_report += "Расчетный коэффициент:                                  " + String.Format("{0:f3}", c.K_is) + "" + "\n";
-            c.active_report += "Коэффициент запаса прочности при изгибе:                " + String.Format("{0:f1}", c.K_is_zap * 100) + " %" + "\n";
-            if (c.K_is_zap < 0) { c.active_report += "ПРОЧНОСТЬ НЕ ОБЕСПЕЧЕНА" + "\n"; }
-            else { c.active_report += "Прочность обеспечена!" + "\n"; }
-            c.active_report += "-------------------------------------------\n";
+            active_report += "\n";
+            active_report += "       Расчет на усталостное разрушение при изгибе: \n";
+            active_report += "       =========================================== \n";
+            active_report += "Растягивающее напряжение от единичной нагрузки " + String.Format("{0:f4}", S_r0) + " МПа \n";
+            active_report += "Давление в области контакта колеса с покрытием: " + s + " МПа \n";
+            active_report += "Коэффициент, учитывающий особенности НДС под спаренным баллоном: " + String.Format("{0:f2}", k_v) + "" + "\n";
+            active_report += "Расчетное растягивающее напряжение: " + String.Format("{0:f4}", S_r) + " МПа" + "\n";
+            active_report += "Предельное сопротивление растяжению при изгибе: " + String.Format("{0:f2}", R_0) + " МПа" + "\n";
+            active_report += "Коэффициент учета усталостных явлений k1: " + String.Format("{0:f2}", K_1) + "" + "\n";
+            active_report += "Коэффициент учета погодно-климатических факторов: " + String.Format("{0:f2}", K_2) + "" + "\n";
+            active_report += "Коэффициент нормативного отклонения: " + String.Format("{0:f2}", t) + "" + "\n";
+            active_report += "Предельное растягивающее напряжение: " + String.Format("{0:f4}", R_n) + "" + "\n";
+            active_report += "Требуемый коэффициент предельной прочности при изгибе:  " + String.Format("{0:f2}", Ktab_is) + "" + "\n";
+            active_report += "Расчетный коэффициент:                                  " + String.Format("{0:f3}", K_is) + "" + "\n";
+            active_report += "Коэффициент запаса прочности при изгибе:                " + String.Format("{0:f1}", K_is_zap * 100) + " %" + "\n";
+            if (K_is_zap < 0) { active_report += "ПРОЧНОСТЬ НЕ ОБЕСПЕЧЕНА" + "\n"; }
+            else { active_report += "Прочность обеспечена!" + "\n"; }
+            active_report += "-------------------------------------------\n";
 
-            c.active_report += "\n";
+            active_report += "\n";
 
-            c.active_report += "       Расчет на сдвигоустойчивость подстилающего грунта: \n";
-            c.active_report += "       ================================================= \n";
-            c.active_report += "Относительная влажность грунта в долях от Wt: " + String.Format("{0:f2}", c.kW[0]) + " \n";
-            c.active_report += "Модуль упругости грунта на сдвиг: " + String.Format("{0:f0}", c.Es_gr[0]) + " МПа \n";
-            c.active_report += "Cцепление в грунте, МПа: " + String.Format("{0:f3}", c.c_gr[0]) + "" + "\n";
-            c.active_report += "Cцепление в грунте статика, МПа: " + String.Format("{0:f3}", c.c_st[0]) + "" + "\n";
-            c.active_report += "Угол внутреннего трения в грунте, град: " + String.Format("{0:f3}", c.fi_gr[0]) + "" + "\n";
-            c.active_report += "Угол внутреннего трения в грунте статика, град: " + String.Format("{0:f3}", c.fi_st[0]) + "" + "\n";
-            c.active_report += "Удельное активное напряжение сдвига от единичной нагрузки: " + String.Format("{0:f3}", c.tau[0]) + " МПа" + "\n";
-            c.active_report += "Давление в области контакта колеса с покрытием: " + s + " МПа \n";
-            c.active_report += "Активное напряжение сдвига: " + String.Format("{0:f4}", c.T_sd[0]) + " МПа" + "\n";
-            c.active_report += "Коэффициент учета особенности работы конструкции на границе песчаного слоя: " + String.Format("{0:f2}", c.kd[0]) + "" + "\n";
+            active_report += "       Расчет на сдвигоустойчивость подстилающего грунта: \n";
+            active_report += "       ================================================= \n";
+            active_report += "Относительная влажность грунта в долях от Wt: " + String.Format("{0:f2}", kW[0]) + " \n";
+            active_report += "Модуль упругости грунта на сдвиг: " + String.Format("{0:f0}", Es_gr[0]) + " МПа \n";
+            active_report += "Cцепление в грунте, МПа: " + String.Format("{0:f3}", c_gr[0]) + "" + "\n";
+            active_report += "Cцепление в грунте статика, МПа: " + String.Format("{0:f3}", c_st[0]) + "" + "\n";
+            active_report += "Угол внутреннего трения в грунте, град: " + String.Format("{0:f3}", fi_gr[0]) + "" + "\n";
+            active_report += "Угол внутреннего трения в грунте статика, град: " + String.Format("{0:f3}", fi_st[0]) + "" + "\n";
+            active_report += "Удельное активное напряжение сдвига от единичной нагрузки: " + String.Format("{0:f3}", tau[0]) + " МПа" + "\n";
+            active_report += "Давление в области контакта колеса с покрытием: " + s + " МПа \n";
+            active_report += "Активное напряжение сдвига: " + String.Format("{0:f4}", T_sd[0]) + " МПа" + "\n";
+            active_report += "Коэффициент учета особенности работы конструкции на границе песчаного слоя: " + String.Format("{0:f2}", kd[0]) + "" + "\n";
             // ro_v / 1e6 is printed in kg/cm3, and Z_gr * 100 gives centimetres.
-            c.active_report += "Средневзвешенный удельный вес верхних слоев: " + String.Format("{0:f6}", c.ro_v[0] / 1000000) + " кг/см3" + "\n";
-            c.active_report += "Глубина расположения поверхности проверяемого слоя: " + String.Format("{0:f0}", c.Z_gr[0] * 100) + " см" + "\n";
-            c.active_report += "Предельное активное напряжение сдвига: " + String.Format("{0:f4}", c.T_pr[0]) + "" + "\n";
-            c.active_report += "Требуемый коэффициент предельной прочности при сдвиге:  " + String.Format("{0:f2}", c.Ktab_sd) + "" + "\n";
-            c.active_report += "Расчетный коэффициент:                                  " + String.Format("{0:f3}", c.K_sd[0]) + "" + "\n";
-            c.active_report += "Коэффициент запаса прочности при сдвиге:                " + String.Format("{0:f1}", c.K_sd_zap[0] * 100) + " %" + "\n";
-            if (c.K_sd_zap[0] < 0) { c.active_report += "ПРОЧНОСТЬ НЕ ОБЕСПЕЧЕНА" + "\n"; }
-            else { c.active_report += "Прочность обеспечена!" + "\n"; }
-            if ((c.Constr.IsAdditionalLayer) && (c.Ad_type_add_layer < 5))
+            active_report += "Средневзвешенный удельный вес верхних слоев: " + String.Format("{0:f6}", ro_v[0] / 1000000) + " кг/см3" + "\n";
+            active_report += "Глубина расположения поверхности проверяемого слоя: " + String.Format("{0:f0}", Z_gr[0] * 100) + " см" + "\n";
+            active_report += "Предельное активное напряжение сдвига: " + String.Format("{0:f4}", T_pr[0]) + "" + "\n";
+            active_report += "Требуемый коэффициент предельной прочности при сдвиге:  " + String.Format("{0:f2}", Ktab_sd) + "" + "\n";
+            active_report += "Расчетный коэффициент:                                  " + String.Format("{0:f3}", K_sd[0]) + "" + "\n";
+            active_report += "Коэффициент запаса прочности при сдвиге:                " + String.Format("{0:f1}", K_sd_zap[0] * 100) + " %" + "\n";
+            if (K_sd_zap[0] < 0) { active_report += "ПРОЧНОСТЬ НЕ ОБЕСПЕЧЕНА" + "\n"; }
+            else { active_report += "Прочность обеспечена!" + "\n"; }
+            if ((Constr.IsAdditionalLayer) && (Ad_type_add_layer < 5))
             {
-                c.active_report += "-------------------------------------------\n";
+                active_report += "-------------------------------------------\n";
 
-                c.active_report += "\n";
+                active_report += "\n";
 
-                c.active_report += "       Расчет на сдвигоустойчивость песчаного слоя: \n";
-                c.active_report += "       =========================================== \n";
-                c.active_report += "Модуль упругости слоя на сдвиг: " + String.Format("{0:f0}", c.Es_gr[1]) + " МПа \n";
-                c.active_report += "Cцепление в слое, МПа: " + String.Format("{0:f3}", c.c_gr[1]) + "" + "\n";
-                c.active_report += "Cцепление в слое статика, МПа: " + String.Format("{0:f3}", c.c_st[1]) + "" + "\n";
-                c.active_report += "Угол внутреннего трения в слое, град: " + String.Format("{0:f3}", c.fi_gr[1]) + "" + "\n";
-                c.active_report += "Угол внутреннего трения в слое статика, град: " + String.Format("{0:f3}", c.fi_st[1]) + "" + "\n";
-                c.active_report += "Удельное активное напряжение сдвига от единичной нагрузки: " + String.Format("{0:f3}", c.tau[1]) + " МПа" + "\n";
-                c.active_report += "Давление в области контакта колеса с покрытием: " + s + " МПа \n";
-                c.active_report += "Активное напряжение сдвига: " + String.Format("{0:f4}", c.T_sd[1]) + " МПа" + "\n";
-                c.active_report += "Коэффициент учета особенности работы конструкции на границе песчаного слоя: " + String.Format("{0:f2}", c.kd[1]) + "" + "\n";
-                c.active_report += "Средневзвешенный удельный вес верхних слоев: " + String.Format("{0:f6}", c.ro_v[1] / 1000000) + " кг/см3" + "\n";
-                c.active_report += "Глубина расположения поверхности проверяемого слоя: " + String.Format("{0:f0}", c.Z_gr[1] * 100) + " см" + "\n";
-                c.active_report += "Предельное активное напряжение сдвига: " + String.Format("{0:f4}", c.T_pr[1]) + "" + "\n";
-                c.active_report += "Требуемый коэффициент предельной прочности при сдвиге:  " + String.Format("{0:f2}", c.Ktab_sd) + "" + "\n";
-                c.active_report += "Расчетный коэффициент:                                  " + String.Format("{0:f3}", c.K_sd[1]) + "" + "\n";
-                c.active_report += "Коэффициент запаса прочности при сдвиге:                " + String.Format("{0:f1}", c.K_sd_zap[1] * 100) + " %" + "\n";
-                if (c.K_sd_zap[1] < 0) { c.active_report += "ПРОЧНОСТЬ НЕ ОБЕСПЕЧЕНА" + "\n"; }
-                else { c.active_report += "Прочность обеспечена!" + "\n"; }
+                active_report += "       Расчет на сдвигоустойчивость песчаного слоя: \n";
+                active_report += "       =========================================== \n";
+                active_report += "Модуль упругости слоя на сдвиг: " + String.Format("{0:f0}", Es_gr[1]) + " МПа \n";
+                active_report += "Cцепление в слое, МПа: " + String.Format("{0:f3}", c_gr[1]) + "" + "\n";
+                active_report += "Cцепление в слое статика, МПа: " + String.Format("{0:f3}", c_st[1]) + "" + "\n";
+                active_report += "Угол внутреннего трения в слое, град: " + String.Format("{0:f3}", fi_gr[1]) + "" + "\n";
+                active_report += "Угол внутреннего трения в слое статика, град: " + String.Format("{0:f3}", fi_st[1]) + "" + "\n";
+                active_report += "Удельное активное напряжение сдвига от единичной нагрузки: " + String.Format("{0:f3}", tau[1]) + " МПа" + "\n";
+                active_report += "Давление в области контакта колеса с покрытием: " + s + " МПа \n";
+                active_report += "Активное напряжение сдвига: " + String.Format("{0:f4}", T_sd[1]) + " МПа" + "\n";
+                active_report += "Коэффициент учета особенности работы конструкции на границе песчаного слоя: " + String.Format("{0:f2}", kd[1]) + "" + "\n";
+                active_report += "Средневзвешенный удельный вес верхних слоев: " + String.Format("{0:f6}", ro_v[1] / 1000000) + " кг/см3" + "\n";
+                active_report += "Глубина расположения поверхности проверяемого слоя: " + String.Format("{0:f0}", Z_gr[1] * 100) + " см" + "\n";
+                active_report += "Предельное активное напряжение сдвига: " + String.Format("{0:f4}", T_pr[1]) + "" + "\n";
+                active_report += "Требуемый коэффициент предельной прочности при сдвиге:  " + String.Format("{0:f2}", Ktab_sd) + "" + "\n";
+                active_report += "Расчетный коэффициент:                                  " + String.Format("{0:f3}", K_sd[1]) + "" + "\n";
+                active_report += "Коэффициент запаса прочности при сдвиге:                " + String.Format("{0:f1}", K_sd_zap[1] * 100) + " %" + "\n";
+                if (K_sd_zap[1] < 0) { active_report += "ПРОЧНОСТЬ НЕ ОБЕСПЕЧЕНА" + "\n"; }
+                else { active_report += "Прочность обеспечена!" + "\n"; }
             }
         }
     }
